@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace BeastBreaker.Battle
+{
+	/// <summary>
+	/// Hides this object while the projectile moves and shows it again when the move ends.
+	/// </summary>
+	public class ProjectileHighlight : MonoBehaviour
+	{
+		[SerializeField]
+		private Projectile projectile;
+
+		private void Awake()
+		{
+			projectile.onStartMove += OnProjectileStartMove;
+			projectile.onEndMove += OnProjectileEndMove;
+		}
+
+		private void OnDestroy()
+		{
+			projectile.onStartMove -= OnProjectileStartMove;
+			projectile.onEndMove -= OnProjectileEndMove;
+		}
+
+		private void OnProjectileStartMove()
+		{
+			gameObject.SetActive(false);
+		}
+
+		private void OnProjectileEndMove(Projectile projectile, MovePath arg)
+		{
+			gameObject.SetActive(true);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace BeastBreaker
+{
+    /// <summary>
+    /// Always sits on an object that also has an Avatar.
+    /// </summary>
+    [RequireComponent(typeof(Avatar))]
+    public class CardManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System.Threading.Tasks;
+using BeastBreaker.DebugTools;
+using BeastBreaker.Player.StatusEffects;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using Vo.Async;
+
+namespace BeastBreaker.DebugTools.Tools
+{
+  public class AddAvatarStatusEffect : DebugTool
+  {
+    public override string name => "Add Avatar Status Effect";
+    public override bool isToggle => false;
+
+    public AddAvatarStatusEffect(DebugToolViewController viewController) : base(viewController)
+    {
+    }
+
+    public override void Execute()
+    {
+      // Each name must match a prefab file in the status effect folder, since it builds the asset
+      // path.
+      var choices = new string[] {
+        "Concentration",
+        "Hardened",
+        "IncreaseHaste",
+        "IncreaseLaunch",
+        "IncreaseStrength",
+        "Vigor",
+        "Invulnerable",
+        "Parry",
+        "Protection",
+        "Retaliate",
+        "Riposte",
+      };
+
+      viewController.ShowChoicePopup(choices)
+        .Then(async choice =>
+        {
+          // The value popup opens only after a choice is made, and that value is passed with the
+          // effect.
+          viewController.ShowValuePopup()
+            .Then(async value =>
+          {
+            var path = "Assets/Battle/PlayerStatusEffects/" + choices[choice] + ".prefab";
+            var statusEffectObj = Addressables.InstantiateAsync(path).Task;
+            // The status effect is instantiated as a fresh scene object before it is attached to
+            // the avatar.
+            var statusEffect = (await statusEffectObj).GetComponent<StatusEffect>();
+            FightManager.I.avatar.AddStatusEffect(statusEffect, value);
+          });
+        });
+      return;
+    }
+  }
+}

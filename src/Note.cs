@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BeastBreaker
+{
+    /// <summary>
+    /// Empty marker component.
+    /// </summary>
+    public class Note : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace BeastBreaker.Player.Ability.Events
+{
+    /// <summary>
+    /// Hook run when a projectile spawns an area of effect.
+    /// </summary>
+    public interface IProjectileAoeSpawn
+    {
+        Task OnProjectileAoeSpawn(Projectile projectile, AreaOfEffect aoe);
+    }
+}

@@ -1,0 +1,19 @@
+namespace BeastBreaker.UI
+{
+	using UnityEngine;
+	using UnityEngine.UI;
+	using Vo.Juice;
+	using Vo.Rng;
+
+	using Shared;
+	using Battle;
+	
+	/// <summary>
+	/// Only holds the reference to the playfield rect.
+	/// </summary>
+	public class FightView : MonoBehaviour
+	{
+		[Header("Pointers")]
+		public RectTransform playfield;
+	}
+}
