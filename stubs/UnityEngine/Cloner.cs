@@ -28,7 +28,7 @@ namespace UnityEngine
             GameObject root = CopyHierarchy(source, map, true);
             foreach (var pair in map)
             {
-                if (pair.Key is Component from && !(from is Transform))
+                if (pair.Key is Component from && from.GetType() != typeof(Transform))
                 {
                     if (from is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
                     CopyFields(from, pair.Value, map, 0);

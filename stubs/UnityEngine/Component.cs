@@ -83,6 +83,7 @@ namespace UnityEngine
         internal void Deactivate()
         {
             this.Disable();
+            if (this is MonoBehaviour behaviour) EngineLoop.StopCoroutines(behaviour);
         }
 
         private void Enable()
@@ -150,6 +151,11 @@ namespace UnityEngine
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!this.gameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the game object '{this.name}' is inactive!", this);
+                return null;
+            }
             var coroutine = new Coroutine(this, routine);
             EngineLoop.StartCoroutine(coroutine);
             return coroutine;
