@@ -15,5 +15,6 @@ namespace BeastBreaker
         AvatarAttack = 11,
         Wall = 14,
         PackingGuide = 15,
+        DamageBall = 16,
     }
 }
