@@ -6,7 +6,6 @@ using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.Misc;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Animations.Rigging;
 using Vo;
 
 namespace BeastBreaker.Beasts.Brains

@@ -3,7 +3,6 @@ using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.Beasts.Parts;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.Animations.Rigging;
 using Vo;
 
 namespace BeastBreaker.Beasts.Brains
