@@ -5,7 +5,7 @@ namespace BeastBreaker
     /// <summary>
     /// Always sits on an object that also has an Avatar.
     /// </summary>
-    [RequireComponent(typeof(Avatar))]
+    [RequireComponent(typeof(Player.Avatar))]
     public class CardManager : MonoBehaviour
     {
     }

@@ -135,7 +135,7 @@ namespace BeastBreaker
 
             if (!fromDamage)
             {
-                var attackRecord = new AttackRecord(attacker, this, health);
+                var attackRecord = new AttackRecord(attacker, this, health, null);
                 await onAttacked.Invoke(attackRecord);
             }
 

@@ -2,7 +2,6 @@ namespace BeastBreaker
 {
 	using System.Threading.Tasks;
 	using UnityEngine;
-    using VoAttributes;
 	
 	using Battle;
 	using Beasts;

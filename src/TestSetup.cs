@@ -2,7 +2,6 @@ namespace BeastBreaker
 {
 	using AssetManagement;
     using Battle.Essences;
-    using Cores;
     using Data;
 	using Data.Equipment;
 	using Shared;

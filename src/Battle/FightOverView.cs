@@ -36,13 +36,13 @@ namespace BeastBreaker.Battle
 			canvasGroup.blocksRaycasts = true;
 			switch (endCondition)
 			{
-				case EndCondition.AvatarDied:
+				case EndCondition.PLAYER_DIED:
 					await diedAlertView.ShowAlert();
 					break;
-				case EndCondition.PlayerDidNoDamage:
+				case EndCondition.BEAST_FLEE:
 					await rampageAlertView.ShowAlert();
 					break;
-				case EndCondition.BeastCoreDestroyed:
+				case EndCondition.BEAST_DIED:
 					await beastDefeated.ShowAlert();
 					break;
 				default:

@@ -1,4 +1,3 @@
-using BeastBreaker.Factions;
 using BeastBreaker.UI;
 using BeastBreaker.Player;
 using Vo;

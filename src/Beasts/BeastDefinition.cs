@@ -1,10 +1,7 @@
-using Promises;
 using UnityEngine;
 using TMPro;
 using Vo;
-using Vo.Animation;
 using BeastBreaker.Animation;
-using BeastBreaker.Nodes;
 using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Effects;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Vo;
 using BeastBreaker.Records;
-using BeastBreaker.Wisps;
 
 namespace BeastBreaker.Beasts
 {

@@ -2,8 +2,6 @@ namespace BeastBreaker.UI
 {
 	using UnityEngine;
 	using UnityEngine.UI;
-	using Vo.Juice;
-	using Vo.Rng;
 
 	using Shared;
 	using Battle;

@@ -33,7 +33,7 @@ namespace BeastBreaker.Battle.Essences
 
 		private async Task OnBeastPostRegrow()
 		{
-			beastPart.entity.Damage(damage);
+			beastPart.entity.Damage(damage, FightManager.I.avatar.entity);
 
 			SingletonManager<VoStampManager>.I.Stamp("ACID", Color.yellow, transform.position,
 				VisualSettings.I.genericStamp);

@@ -7,10 +7,7 @@ using Vo;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Arenas;
 using BeastBreaker.Beasts.Tiles;
-using BeastBreaker.Actions;
-using BeastBreaker.Avatar;
 using BeastBreaker.Beasts.Conditions;
-using BeastBreaker.Misc;
 
 namespace BeastBreaker.Beasts.Brains
 {

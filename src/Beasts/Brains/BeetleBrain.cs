@@ -4,10 +4,7 @@ using UnityEngine;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Arenas;
 using BeastBreaker.Beasts.Tiles;
-using BeastBreaker.Actions;
 using Vo;
-using BeastBreaker.Misc;
-using BeastBreaker.Debugger;
 
 namespace BeastBreaker.Beasts.Brains
 {

@@ -1,9 +1,7 @@
-using BeastBreaker.Actions;
 using BeastBreaker.Arenas;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Beasts.ScalePattern;
 using BeastBreaker.Beasts.Tiles;
-using BeastBreaker.Misc;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Animations.Rigging;

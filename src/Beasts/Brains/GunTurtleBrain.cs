@@ -3,7 +3,6 @@ using UnityEngine;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Arenas;
 using BeastBreaker.Beasts.Tiles;
-using BeastBreaker.Actions;
 using Vo;
 
 namespace BeastBreaker.Beasts.Brains

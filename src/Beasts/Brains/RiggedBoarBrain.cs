@@ -1,4 +1,3 @@
-using BeastBreaker.Actions;
 using BeastBreaker.Arenas;
 using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.Beasts.Parts;

@@ -1,4 +1,3 @@
-using BeastBreaker.Actions;
 using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.Beasts.Parts;
 using System.Threading.Tasks;

@@ -29,7 +29,7 @@ namespace BeastBreaker.DebugTools.Tools
           if (tile != null)
           {
             // KILL IT
-            tile.entity.Die();
+            tile.entity.Die(null, false);
           }
         }
       }

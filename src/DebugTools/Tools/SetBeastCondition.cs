@@ -2,7 +2,6 @@ using System.Linq;
 using BeastBreaker.Beasts.Conditions;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Player;
-using BeastBreaker.Utility;
 using UnityEngine;
 
 namespace BeastBreaker.DebugTools.Tools
@@ -19,11 +18,11 @@ namespace BeastBreaker.DebugTools.Tools
     public override void Execute()
     {
       var choices = new BeastConditionType[] {
-        BeastConditionType.Defense,
-        BeastConditionType.Gale,
-        BeastConditionType.Intellect,
-        BeastConditionType.Offense,
-        BeastConditionType.Velocity,
+        BeastConditionType.Anger,
+        BeastConditionType.Scar,
+        BeastConditionType.Slow,
+        BeastConditionType.Stun,
+        BeastConditionType.Weak,
       };
 
       // Choice labels are the enum names, and the picked index maps back into the same array.

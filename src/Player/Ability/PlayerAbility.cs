@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BeastBreaker.Data;
-using BeastBreaker.Extensions;
 using BeastBreaker.Records;
 using BeastBreaker.Resources;
 using BeastBreaker.UI;

@@ -44,7 +44,7 @@ namespace BeastBreaker.Player.Ability.Effects
                         case BeastStat.Strength:
                             damage += (int) FightManager.I.beast.stats.strength;
                             break;
-                        case BeastStat.Deffense:
+                        case BeastStat.Defense:
                             damage += (int) FightManager.I.beast.stats.defense;
                             break;
                         case BeastStat.Aggro:

@@ -48,7 +48,7 @@ namespace BeastBreaker.Player.Ability.Effects
                     ApplyModification(beastStats.strength);
                     break;
 
-                case BeastStat.Deffense:
+                case BeastStat.Defense:
                     ApplyModification(beastStats.defense);
                     break;
 

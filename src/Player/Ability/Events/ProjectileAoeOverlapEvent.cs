@@ -25,7 +25,7 @@ namespace BeastBreaker.Player.Ability.Events
 		{
 			// Builds an impact from the overlap so conditions can test it; position and directions
 			// come from the projectile's current state.
-			ImpactRecord impact = new ImpactRecord(projectile, projectile.transform.position, projectile.moveDir, projectile.moveDir, -projectile.moveDir, hitEntities.Count);
+			ImpactRecord impact = new ImpactRecord(projectile, projectile.transform.position, projectile.moveDir, projectile.moveDir, -projectile.moveDir, hitEntities.Count, false, false);
 			foreach (var entity in hitEntities)
 			{
 				impact.AddEntity(entity);

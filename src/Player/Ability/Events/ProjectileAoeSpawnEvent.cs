@@ -24,7 +24,7 @@ namespace BeastBreaker.Player.Ability.Events
 		{
 			// Wraps the area's entities in an impact record so conditions can inspect them like a
 			// hit.
-			ImpactRecord impact = new ImpactRecord(projectile, projectile.transform.position, projectile.moveDir, projectile.moveDir, -projectile.moveDir, areaOfEffect.entities.Count);
+			ImpactRecord impact = new ImpactRecord(projectile, projectile.transform.position, projectile.moveDir, projectile.moveDir, -projectile.moveDir, areaOfEffect.entities.Count, false, false);
 			foreach (var entity in areaOfEffect.entities)
 			{
 				impact.AddEntity(entity);

@@ -1,0 +1,11 @@
+namespace BeastBreaker.Data
+{
+    public enum WeaponType
+    {
+        Sword,
+        Bow,
+        Hammer,
+        Dagger,
+        Spellbook,
+    }
+}
