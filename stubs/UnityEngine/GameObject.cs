@@ -15,6 +15,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool wasActiveInHierarchy;
+        internal bool keepOnLoad;
         private bool isActiveSelf = true;
 
         public int layer { get; set; }

@@ -81,8 +81,13 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
+        /// <summary>
+        /// The object's root stays when another scene is loaded.
+        /// </summary>
         public static void DontDestroyOnLoad(Object obj)
         {
+            GameObject go = obj is Component component ? component.gameObject : obj as GameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object

@@ -69,7 +69,7 @@ namespace UnityEngine.SceneManagement
             pending = null;
             foreach (GameObject go in EngineLoop.AllGameObjects())
             {
-                if (go && go.transform.parent == null) EngineLoop.DestroyNow(go);
+                if (go && go.transform.parent == null && !go.keepOnLoad) EngineLoop.DestroyNow(go);
             }
             builders[sceneName]();
             GameObject[] roots = EngineLoop.AllGameObjects().Where(go => go.transform.parent == null).ToArray();
