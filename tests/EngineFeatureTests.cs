@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using BeastBreaker;
+using BeastBreaker.Battle;
 using BeastBreaker.UI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -82,6 +86,76 @@ namespace Tests
             Assert.Equal(1, origin.right.index);
             Assert.Equal(2, origin.up.index);
             Assert.Equal(-1, origin.left.index);
+        }
+
+        [Fact]
+        public void HoverTextReportsTheLinkUnderThePointerWhileHovered()
+        {
+            EngineLoop.Reset();
+            var textObject = new GameObject("Description");
+            var rect = textObject.AddComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(130f, 20f);
+            rect.position = new Vector3(65f, 10f);
+            var hover = textObject.AddComponent<HoverText>();
+            hover.textField = textObject.AddComponent<TextMeshProUGUI>();
+            var log = new List<string>();
+            hover.onPointerEnterLink = address => log.Add("enter " + address);
+            hover.onPointerExitLink = () => log.Add("exit");
+
+            hover.SetText("Use |P:Slash| now");
+            Input.SetMousePosition(new Vector3(55f, 10f));
+            EngineLoop.Frame();
+            Assert.Empty(log);
+
+            EventSystem.Hover(textObject);
+            EngineLoop.Frame();
+            Input.SetMousePosition(new Vector3(15f, 10f));
+            EngineLoop.Frame();
+            EventSystem.Hover(null);
+            Assert.Equal(new[] { "enter PlayerAbilities/Slash", "exit" }, log);
+        }
+
+        [Fact]
+        public void AlertTaskEndsBeforeItsAnimationAndANewerAlertKeepsItShown()
+        {
+            EngineLoop.Reset();
+            var alertObject = new GameObject("Alert");
+            alertObject.SetActive(false);
+            var alert = alertObject.AddComponent<TextAlertView>();
+            alert.textField = alertObject.AddComponent<TextMeshProUGUI>();
+            alert.sizeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+            alert.alphaCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+            alert.awaitTime = 0.1f;
+            alert.animTime = 0.5f;
+
+            Task shown = alert.ShowAlert();
+            EngineLoop.RunSeconds(0.1f);
+            Assert.True(shown.IsCompleted);
+            Assert.True(alertObject.activeSelf);
+
+            EngineLoop.RunSeconds(0.2f);
+            alert.ShowAlert();
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(alertObject.activeSelf);
+            EngineLoop.RunSeconds(0.25f);
+            Assert.False(alertObject.activeSelf);
+            Assert.Equal(alert.maxFontSize, alert.textField.fontSizeMax, 3);
+        }
+
+        [Fact]
+        public void WaitUntilUnfrozenKeepsTheLongerTimedFreeze()
+        {
+            EngineLoop.Reset();
+            new GameObject("World").AddComponent<World>();
+            World.Freeze(0.5f);
+            World.Freeze(0.2f);
+            Task unfrozen = World.WaitUntilUnfrozen();
+
+            EngineLoop.RunSeconds(0.4f);
+            Assert.False(unfrozen.IsCompleted);
+            Assert.Equal(0f, World.timeScale);
+            EngineLoop.RunSeconds(0.15f);
+            Assert.True(unfrozen.IsCompleted);
         }
     }
 }

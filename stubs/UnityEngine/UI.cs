@@ -11,6 +11,12 @@ namespace UnityEngine.UI
         [field: SerializeField] public bool raycastTarget { get; set; } = true;
     }
 
+    public class Image : Graphic
+    {
+        [field: SerializeField] public Sprite sprite { get; set; }
+        [field: SerializeField] public float pixelsPerUnitMultiplier { get; set; } = 1f;
+    }
+
     public class Selectable : MonoBehaviour
     {
         [field: SerializeField] public bool interactable { get; set; } = true;
