@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using BeastBreaker;
 using BeastBreaker.Arenas;
@@ -72,6 +73,24 @@ namespace Tests
             collision = new CollisionValue();
             collision.AddModifier(Modifier(CollisionModifier.Type.Remove, 0, GameLayer.Wall));
             Assert.False(Physics2D.CircleCast(Vector2.zero, 0.5f, Vector2.right, 100f, collision.layerMask));
+        }
+
+        [Fact]
+        public void ShippedSettingsMakeProjectilesAndTheAvatarCollideWithWallsAndBeastParts()
+        {
+            EngineLoop.Reset();
+            var collision = new CollisionValue();
+            collision.AddModifier(GameSettings.I.baseCollision);
+            var solid = new[] { GameLayer.Wall, GameLayer.BeastScale, GameLayer.BeastCore, GameLayer.BeastBarrier, GameLayer.BeastBreakable };
+            foreach (GameLayer layer in Enum.GetValues<GameLayer>())
+            {
+                int bit = 1 << (int)layer;
+                Assert.Equal(Array.IndexOf(solid, layer) >= 0, (collision.layerMask & bit) != 0);
+                Assert.Equal(Array.IndexOf(solid, layer) >= 0, (GameSettings.I.avatarCollisionMask & bit) != 0);
+            }
+            Assert.StartsWith("<color=#", new Variable(5, 3).GetDisplayString());
+            Assert.NotEqual(new Variable(5, 3).GetDisplayString(), new Variable(5, 7).GetDisplayString());
+            Assert.Equal(60f, VisualSettings.I.genericStamp.riseDistance);
         }
     }
 }
