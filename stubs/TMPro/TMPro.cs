@@ -17,6 +17,7 @@ namespace TMPro
             set { this.m_text = value ?? ""; }
         }
 
+        [field: SerializeField] public float fontSize { get; set; } = 36f;
         [field: SerializeField] public float fontSizeMax { get; set; } = 72f;
 
         /// <summary>The layout of the current text: its visible characters and links.</summary>
