@@ -3,7 +3,6 @@ using BeastBreaker.DebugTools;
 using BeastBreaker.Player.StatusEffects;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using Vo.Async;
 
 namespace BeastBreaker.DebugTools.Tools
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using Vo.Async;
 
 namespace BeastBreaker.DebugTools.Tools
 {

@@ -2,7 +2,6 @@ using BeastBreaker.Records;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Vo.Async;
 
 namespace BeastBreaker.DebugTools.Tools
 {
