@@ -165,8 +165,9 @@ namespace UnityEngine
                 CopyFields(value, boxed, map, depth + 1);
                 return boxed;
             }
-            if (value == null && type.GetConstructor(Type.EmptyTypes) == null) return null;
-            object instance = Activator.CreateInstance(type, true);
+            bool hasDefaultConstructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null;
+            if (value == null && !hasDefaultConstructor) return null;
+            object instance = hasDefaultConstructor ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             if (value != null) CopyFields(value, instance, map, depth + 1);
             return instance;
         }
