@@ -27,11 +27,15 @@ public class WorldCamera : VoSingleton<WorldCamera>
         }
     }
 
+    /// <summary>
+    /// Registers this camera and, where they are not set, takes the Camera on this object or
+    /// below it and gives it a shaker.
+    /// </summary>
     public override void Awake()
     {
         base.Awake();
         if (this.camera == null) this.camera = this.GetComponentInChildren<Camera>();
-        if (this.shaker == null) this.shaker = this.camera.GetComponent<CameraShaker>() ?? this.camera.gameObject.AddComponent<CameraShaker>();
+        if (this.shaker == null && this.camera != null) this.shaker = this.camera.GetComponent<CameraShaker>() ?? this.camera.gameObject.AddComponent<CameraShaker>();
     }
 
     /// <summary>
