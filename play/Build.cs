@@ -64,6 +64,14 @@ namespace Play
         }
 
         /// <summary>
+        /// The components of type T on the prefabs made so far.
+        /// </summary>
+        public static T[] Prefabs<T>()
+        {
+            return prefabRoot == null ? new T[0] : prefabRoot.GetComponentsInChildren<T>(true);
+        }
+
+        /// <summary>
         /// Sets an inspector field by name, as the editor does, whether it is public or private.
         /// </summary>
         public static T Set<T>(this T target, string field, object value)

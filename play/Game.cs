@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using BeastBreaker.Data;
+using BeastBreaker.Data.Equipment;
+using BeastBreaker.Shared;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Play
 {
@@ -20,18 +26,90 @@ namespace Play
 
     /// <summary>
     /// Loads the game as the player does: the content, then the battle scene, entered through
-    /// TestSetup or, with a BattleSpec, through BattleSetup.
+    /// TestSetup or, with a BattleSpec, handed its scene data through BattleSetup.
     /// </summary>
     public static class Game
     {
+        private static readonly string[] ContentOrder = { "ItemContent", "AvatarContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
+
+        /// <summary>What the post-game scene received: the BattleData of the fight that ended.</summary>
+        public static BattleData postGameData { get; private set; }
+
         public static Host Start(int seed, BattleSpec battle, Action<string> output)
         {
             EngineLoop.Reset();
             Debug.output = output;
             UnityEngine.Random.InitState(seed);
+            postGameData = null;
+            foreach (string name in ContentOrder)
+            {
+                typeof(Game).Assembly.GetType("Play." + name)?.GetMethod("Build")?.Invoke(null, null);
+            }
+            SceneManager.RegisterScene(SceneTransitioner.SceneID.BATTLE.ToString(), () => BattleScene.Load(true));
+            SceneManager.RegisterScene(SceneTransitioner.SceneID.POST_GAME.ToString(), () => new GameObject("PostGame").AddComponent<PostGame>());
+
             var host = new Host(output);
+            if (battle == null)
+            {
+                BattleScene.Load(false);
+            }
+            else
+            {
+                EnterBattle(battle);
+            }
             host.Run(1);
             return host;
+        }
+
+        /// <summary>
+        /// A content field by class and name, or its default while that content is not built.
+        /// </summary>
+        public static T Content<T>(string className, string field)
+        {
+            FieldInfo info = typeof(Game).Assembly.GetType("Play." + className)?.GetField(field);
+            object value = info?.GetValue(null);
+            return value is T t ? t : default;
+        }
+
+        /// <summary>
+        /// As the expedition does: the avatar's equipment and selected weapon in the global data,
+        /// then the battle scene entered with the fight's tracking and expedition data.
+        /// </summary>
+        private static void EnterBattle(BattleSpec battle)
+        {
+            GlobalGameData.I.NewGame();
+            AvatarEquipment equipment = GlobalGameData.I.avatarData.equipment;
+            equipment.selectedWeapon = battle.weapon;
+            foreach (WeaponType weapon in Enum.GetValues(typeof(WeaponType)))
+            {
+                equipment.equipped.AddRange(Content<Equipment[]>(weapon + "Content", "equipment") ?? new Equipment[0]);
+            }
+            BeastIdentity[] beasts = Content<BeastIdentity[]>("BeastContent", "identities");
+            BeastIdentity identity = battle.beast == null ? beasts[0] : beasts.First(b => string.Equals(b.displayName, battle.beast, StringComparison.OrdinalIgnoreCase));
+            ConsumableData[] consumables = Content<ConsumableData[]>("ItemContent", "consumables") ?? new ConsumableData[0];
+            var tracking = new TrackingData
+            {
+                beastIdentity = identity,
+                beastStats = new BeastBreaker.Beasts.BeastStats(identity, battle.level),
+                stats = new BeastBreaker.Shared.StatTracking.StatData[0],
+                essenceType = battle.essence,
+                essenceStrength = battle.essenceStrength,
+                consumables = battle.consumables.Select(name => consumables.First(c => string.Equals(c.displayName, name, StringComparison.OrdinalIgnoreCase))).ToArray(),
+                didPlayerStartFight = battle.didPlayerStartFight,
+            };
+            SceneTransitioner.I.TransitionToScene(SceneTransitioner.SceneID.BATTLE, new SceneData(tracking, new ExpeditionData { renownReward = 1000 }));
+        }
+
+        /// <summary>
+        /// The post-game scene is not part of this code: it reports the BattleData it receives.
+        /// </summary>
+        private class PostGame : MonoBehaviour, ISceneDataReceiver
+        {
+            public void OnReceivedData(SceneData data)
+            {
+                postGameData = data.GetData<BattleData>();
+                Debug.Log($"Post-game: {postGameData.endCondition}, stats {string.Join(", ", postGameData.stats.Select(s => s.amount))}");
+            }
         }
     }
 }

@@ -80,6 +80,10 @@ namespace Play
                     {
                         this.output($"  [{text.name}] {text.text}");
                     }
+                    foreach (var guiButton in GUI.lastButtons)
+                    {
+                        this.output($"  [gui] {guiButton.label}");
+                    }
                     return true;
                 case "menu":
                     if (!RunContextMenu(rest)) return this.Fail($"no menu item '{rest}'");
