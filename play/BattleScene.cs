@@ -158,6 +158,7 @@ namespace Play
                 });
             }
 
+            typeof(Game).Assembly.GetType("Play.EditorContent")?.GetMethod("Load")?.Invoke(null, new object[] { arena });
             foreach (GameObject root in roots)
             {
                 root.SetActive(true);
