@@ -8,6 +8,7 @@ using BeastBreaker.Battle.TileModifiers;
 using BeastBreaker.Data;
 using BeastBreaker.Data.Equipment;
 using BeastBreaker.Pickups;
+using BeastBreaker.Player;
 using BeastBreaker.Player.Ability;
 using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
@@ -25,7 +26,7 @@ namespace Play
     public static class ItemContent
     {
         /// <summary>Pickups lie on this layer; the avatar's pickupMask must hold it.</summary>
-        public const GameLayer PickupLayer = GameLayer.AvatarAttack;
+        public const GameLayer PickupLayer = GameLayer.PackingGuide;
 
         public static Essence testEssence;
         public static ConsumableData[] consumables;
@@ -106,8 +107,8 @@ namespace Play
         }
 
         /// <summary>
-        /// A projectile prefab: moves at speed steps a second, lies on the pickup layer and is
-        /// tagged with its name.
+        /// A projectile prefab: moves at speed steps a second, lies on the pickup layer, is tagged
+        /// with its name and aims with the avatar's aim view (AvatarContent is built first).
         /// </summary>
         public static Projectile Projectile(string name, float speed)
         {
@@ -116,7 +117,7 @@ namespace Play
             go.layer = (int)PickupLayer;
             go.Add<Entity>(e => e.team = EntityTeam.PLAYERS);
             go.Add<CircleCollider2D>(c => c.radius = 20f);
-            return go.Add<Projectile>(p => { p.startSpeed = speed; p.startRadius = 20; p.postMovePause = 0.1f; });
+            return go.Add<Projectile>(p => { p.aimViewPrefab = Game.Content<AimView>("AvatarContent", "aimView"); p.startSpeed = speed; p.startRadius = 20; p.postMovePause = 0.1f; });
         }
 
         public static PlayerAbilityProjectile Shot(Projectile prefab, int steps, bool bounce, AoeData aoe = null)
