@@ -76,6 +76,7 @@ namespace BeastBreaker
             Physics2D.SyncTransforms();
             ContactFilter2D filter = new ContactFilter2D
             {
+                useLayerMask = true,
                 layerMask = layerMask
             };
             // At most 32 colliders are counted per check. Any beyond that are ignored.

@@ -44,7 +44,7 @@ namespace Play
             Do<DamageEffect>(impact, d => d.baseDamage = 2, typeof(ImpactCoreCondition));
             Do<ScavengeEffect>(impact, s => s.lootPrefab = shardPickup, typeof(ImpactScaleCondition));
 
-            var smoke = Ability<DaggerAbility>("Smoke Bomb", "The beast stays 1 turn longer.", 15, AbilityMovementType.None, Shot(null, 0, false));
+            var smoke = Ability<DaggerAbility>("Smoke Bomb", "The beast stays 1 turn longer.", 30, AbilityMovementType.None, Shot(null, 0, false));
             GameObject start = On<AbilityStartEvent>(smoke);
             Do<IncreaseRampageCounter>(start);
             Do<SpawnParticlesEffect>(start, s => s.particles = sparks);

@@ -38,8 +38,8 @@ namespace Play
             var shatter = Hammer("Shatter", "Charge 5 steps; a hit scale shatters up to 3 scales around it.", AbilityMovementType.Player, Shot(null, 5, true));
             Do<ShatterEffect>(On<ProjectileImpactEvent>(shatter), s => { s.maxDamage = 3; s.shatterSound = "event:/Hammer/Shatter"; }, typeof(ImpactScaleCondition));
 
-            var roar = Hammer("Roar", "The beast loses 1 strength.", AbilityMovementType.None, Shot(null, 0, false));
-            Do<ModifyBeastStatEffect>(On<AbilityStartEvent>(roar), m => m.amount = -1);
+            var roar = Hammer("Roar", "Charge 3 steps roaring: the beast's strength is halved.", AbilityMovementType.Player, Shot(null, 3, true));
+            Do<ModifyBeastStatEffect>(On<AbilityStartEvent>(roar), m => { m.mode = ModifyBeastStatEffect.ModifyMode.Multiplier; m.multiplier = 0.5f; });
 
             equipment = new[] { Equipment(WeaponType.Hammer, smash, wave, shatter, roar) };
         }

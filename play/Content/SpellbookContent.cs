@@ -31,7 +31,7 @@ namespace Play
             Do<DamageEffect>(overlap);
             Do<DamageEffect>(overlap, d => d.baseDamage = 2, typeof(ImpactCoreCondition));
 
-            var shuffle = Ability<SpellbookAbility>("Reshuffle", "Show the other spread.", 5, AbilityMovementType.None, Shot(null, 0, false));
+            var shuffle = Ability<SpellbookAbility>("Reshuffle", "Show the other spread.", 30, AbilityMovementType.None, Shot(null, 0, false));
             Do<ShuffleSpellbookEffect>(On<AbilityStartEvent>(shuffle));
 
             var lance = Ability<SpellbookAbility>("Acid Lance", "8 steps; every 2nd step a burst applies your essence.", 15, AbilityMovementType.Projectile,
