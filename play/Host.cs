@@ -150,7 +150,9 @@ namespace Play
 
         /// <summary>
         /// Runs a [ContextMenu] item of a component of the named object, as the editor's menu does:
-        /// "OBJECT ITEM", where the item is the menu's text.
+        /// "OBJECT ITEM", where the item is the menu's text. Scripts the editor runs outside play
+        /// mode ([ExecuteInEditMode], [ExecuteAlways]) run there, with Application.isPlaying false
+        /// during the call, and their item "Update" is one editor update.
         /// </summary>
         private static bool RunContextMenu(string objectAndItem)
         {
@@ -160,11 +162,25 @@ namespace Play
                 string item = objectAndItem.Substring(t.name.Length + 1);
                 foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
                 {
-                    foreach (MethodInfo method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    Type type = behaviour.GetType();
+                    bool editMode = type.IsDefined(typeof(ExecuteInEditMode), true) || type.IsDefined(typeof(ExecuteAlways), true);
+                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     {
-                        if (method.GetCustomAttributes<ContextMenu>().Any(m => m.menuItem == item))
+                        if (method.GetCustomAttributes<ContextMenu>().Any(m => m.menuItem == item) || (editMode && item == "Update" && method.Name == item))
                         {
-                            method.Invoke(behaviour, null);
+                            Application.isPlaying = !editMode;
+                            try
+                            {
+                                method.Invoke(behaviour, null);
+                            }
+                            catch (TargetInvocationException e)
+                            {
+                                Debug.LogException(e.InnerException);
+                            }
+                            finally
+                            {
+                                Application.isPlaying = true;
+                            }
                             return true;
                         }
                     }
