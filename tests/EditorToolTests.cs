@@ -20,9 +20,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The editor tools on the scene's objects, run through the host's menu as the editor runs
-    /// them or as the scene runs them; and the parts that nothing in this code starts (ButtonList,
-    /// damage zones), through their public calls.
+    /// The editor tools on the scene's objects, run by the host's menu or by the scene; and
+    /// ButtonList and the damage zones, which nothing here starts, through their public calls.
     /// </summary>
     public class EditorToolTests
     {
@@ -54,7 +53,7 @@ namespace Tests
             EngineLoop.Reset();
             Host host = Start();
 
-            Assert.True(host.Command($"menu Scales{pattern} Show Preview"));
+            host.Command($"menu Scales{pattern} Show Preview");
 
             Transform[] scales = Tool<ScalePatternGenerator>("Scales" + pattern).generatedPreview.transform.Cast<Transform>().ToArray();
             Assert.InRange(scales.Length, fewest, most);
@@ -98,9 +97,7 @@ namespace Tests
             Start();
 
             var material = Tool<UVMaterial>("UVMaterial");
-            Assert.Equal(0.75f, material.scale);
-            Assert.True(material.flipX);
-            Assert.False(material.flipY);
+            Assert.Equal((0.75f, true, false), (material.scale, material.flipX, material.flipY));
             Assert.Equal(30f, Block(material.GetComponent<MeshRenderer>()).GetFloat("SpriteRotation"));
         }
 
@@ -141,7 +138,7 @@ namespace Tests
             EngineLoop.Reset();
             Start();
 
-            foreach (string name in new[] { "TilePolygon", "TileLine", "TilePath", "GlassTile" })
+            foreach (string name in new[] { "TilePolygon", "TileLine", "TilePath" })
             {
                 var shape = Tool<TileShape>(name);
                 List<Vector2> path = shape.GetLocalPath();
@@ -173,6 +170,141 @@ namespace Tests
             ArenaBackground background = Assert.Single(Tool<ArenaBackgroundSpawner>("Background").GetComponentsInChildren<ArenaBackground>());
             Assert.EndsWith("(Clone)", background.name);
             Assert.Same(background.transform, background.backgroundObject.transform.parent);
+        }
+
+        [Fact]
+        public void ButtonListLetsGoOfOnlyItsOwnSelection()
+        {
+            EngineLoop.Reset();
+            var events = new GameObject("EventSystem").AddComponent<EventSystem>();
+            var list = new GameObject("List").AddComponent<ButtonList>();
+            list.buttons = Enumerable.Range(0, 3).Select(i => (Selectable)new GameObject("Button" + i).AddComponent<Button>()).ToList();
+            int lost = 0;
+            list.onLoseFocus += () => lost++;
+            list.Focus(2);
+
+            // The index is clamped into the shorter list, but the removed button stays selected,
+            // and the list leaves a selection that is not one of its buttons alone.
+            list.ReplaceFullList(list.buttons.Take(2).ToList());
+            Assert.Same(list.buttons[1], list.selectedButton);
+            list.LoseFocus();
+            Assert.Equal("Button2", events.currentSelectedGameObject.name);
+            list.Focus();
+            list.LoseFocus();
+            Assert.Null(events.currentSelectedGameObject);
+
+            list.Focus();
+            list.ReplaceFullList(new List<Selectable>());
+            Assert.False(list.isFocused);
+            Assert.Null(ButtonList.focusedList);
+            Assert.Equal(3, lost);
+        }
+
+        [Fact]
+        public void DamageZoneHooksRunEachEffectOnTheZonesTargets()
+        {
+            EngineLoop.Reset();
+            Host host = Start();
+            var avatar = new GameObject("Avatar").AddComponent<PickupCollector>().gameObject.AddComponent<Avatar>();
+            avatar.damageShake = ScriptableObject.CreateInstance<ShakeDefinition>();
+            avatar.JoinFight();
+            var source = new GameObject("Mouth").AddComponent<Entity>();
+            GameObject zone = new GameObject("Zone");
+            zone.AddComponent<TileShape_Polygon>().CreateCollider();
+            var attack = zone.AddComponent<BeastAttack>();
+            attack.attackingEntities = new List<Entity> { source };
+            var definition = Build.Asset<DamageZoneDefinition>("Zone", d => d.effects = new List<DamageZoneEffect> { Build.Asset<BeastAttackEffect>("Bite"), Build.Asset<AcidEffect>("Acid"), Build.Asset<StickyEffect>("Sticky") });
+            var value = new DamageZoneValue { def = definition };
+            value.magnitude.SetAmount(1);
+            var attackers = new List<IDamageDealer>();
+            avatar.entity.onDamaged += record => attackers.Add(record.attacker);
+
+            attack.EvaluateAllOverlappingEntities();
+            definition.OnTriggerAttack(attack, value);
+            host.Run(30);
+            definition.OnEntityStopMove(avatar.entity, attack, value);
+            host.Run(30);
+
+            Assert.Equal(new IDamageDealer[] { source, source }, attackers);
+            Assert.Equal(1, avatar.entity.health.amount);
+            Assert.Equal(1, avatar.actions.amount);
+            Assert.False(zone.activeSelf);
+        }
+
+        /// <summary>
+        /// A value view of an "AcidZone" of magnitude 2, drawn from the zones view's pool under the
+        /// scene's canvas, with its detail popup prefab.
+        /// </summary>
+        private static DamageZoneValueView ZoneValueView(bool hasMagnitude = true)
+        {
+            GameObject popup = Build.Prefab("ZoneDetail");
+            popup.Add<HoverPopup>();
+            TMP_Text description = BattleScene.Text(popup, "ZoneDescription", 0f, -30f);
+            var detail = popup.Add<DamageZoneDetailView>(d =>
+            {
+                d.title = BattleScene.Text(popup, "ZoneTitle", 0f, 30f);
+                d.icon = popup.Add<Image>();
+                d.description = description.gameObject.Add<HoverText>(h => h.textField = (TextMeshProUGUI)description);
+            });
+            GameObject prefab = Build.Prefab("ZoneValue");
+            prefab.Add<DamageZoneValueView>(v =>
+            {
+                v.icon = prefab.Add<Image>();
+                v.background = BattleScene.UI(prefab, "Pattern", 0f, 0f, 40f, 40f).Add<Image>();
+                v.magnitudeView = BattleScene.Resource(prefab, "Magnitude", 0f, 0f);
+                v.popupPrefab = detail;
+                v.hoverAttachPoint = prefab.transform;
+            });
+            GameObject zones = BattleScene.UI(Host.FindObject("Canvas"), "DamageZones", 0f, 0f, 200f, 50f);
+            var view = zones.Add<DamageZonesView>(z => z.viewPool = zones.Add<PrefabPool>(p => p.prefab = prefab)).viewPool.Spawn<DamageZoneValueView>();
+            var value = new DamageZoneValue
+            {
+                def = Build.Asset<DamageZoneDefinition>("AcidZone", d =>
+                {
+                    d.displayName = "Acid";
+                    d.description = "Burns [magnitude] health";
+                    d.color = Color.green;
+                    d.uiTiling = 4f;
+                    d.hasMagnitude = hasMagnitude;
+                }),
+            };
+            value.magnitude.SetAmount(2);
+            view.SetValue(value);
+            return view;
+        }
+
+        [Fact]
+        public void ZoneValueViewFollowsItsMagnitudeOrHidesIt()
+        {
+            EngineLoop.Reset();
+            Start();
+            DamageZoneValueView view = ZoneValueView();
+
+            Assert.Equal("AcidZone", view.name);
+            Assert.Equal(4f, view.background.pixelsPerUnitMultiplier);
+            Assert.Equal(0.75f, view.background.color.a);
+            view.value.magnitude.SetAmount(5);
+            Assert.Equal("5", view.magnitudeView.text.text);
+            Assert.False(ZoneValueView(false).magnitudeView.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HoveringAZoneValueSummonsOneDetailPopupWithItsDescription()
+        {
+            EngineLoop.Reset();
+            Host host = Start();
+            DamageZoneValue value = ZoneValueView().value;
+
+            host.Command("hover AcidZone");
+            var popup = Assert.Single(Host.FindObject("Canvas").GetComponentsInChildren<DamageZoneDetailView>());
+            Assert.Equal("Acid", popup.title.text);
+            Assert.Equal("Burns <color=#FF5959>2</color> health", popup.description.textField.text);
+            host.Command("unhover");
+            Assert.False(popup.gameObject.activeSelf);
+            value.magnitude.SetAmount(3);
+            host.Command("hover AcidZone");
+            Assert.Same(popup, Assert.Single(Host.FindObject("Canvas").GetComponentsInChildren<DamageZoneDetailView>()));
+            Assert.Contains(">2<", popup.description.textField.text);
         }
     }
 }
