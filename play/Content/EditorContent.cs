@@ -17,7 +17,7 @@ namespace Play
     /// </summary>
     public static class EditorContent
     {
-        public static readonly string[] Patterns = { "Single", "Grid", "Hex", "Circles", "PenroseP3" };
+        private static readonly string[] Patterns = { "Single", "Grid", "Hex", "Circles", "PenroseP3" };
 
         private static ArenaBackground[] backgrounds;
 
