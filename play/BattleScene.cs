@@ -253,7 +253,8 @@ namespace Play
                 v.conditionType = type;
                 v.normalString = type.ToString();
                 v.activeString = type + " active";
-                v.subtextField = Text(go, type + "Text", 0f, 0f);
+                v.textField = Text(go, type + "Buildup", 40f, 0f);
+                v.subtextField = Text(go, type + "Text", -40f, 0f);
                 v.icon = UI(go, "Icon", -80f, 0f, 30f, 30f).Add<Image>();
                 v.bar = UI(go, "Bar", 0f, -15f, 160f, 6f).Add<Image>();
                 v.glow = UI(go, "Glow", 0f, 0f, 200f, 40f).Add<Image>();
