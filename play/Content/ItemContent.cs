@@ -26,7 +26,7 @@ namespace Play
     public static class ItemContent
     {
         /// <summary>Pickups lie on this layer; the avatar's pickupMask must hold it.</summary>
-        public const GameLayer PickupLayer = GameLayer.PackingGuide;
+        public const GameLayer PickupLayer = GameLayer.AvatarAttack;
 
         public static Essence testEssence;
         public static ConsumableData[] consumables;
