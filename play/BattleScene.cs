@@ -358,6 +358,7 @@ namespace Play
                 .Set("chargeDisplay", Resource(panel, "Charge", 500f, 0f))
                 .Set("statusEffectListView", statusEffects);
             wireWeapon(controller, panel);
+            panel.SetActive(false);
             return controller;
         }
 

@@ -83,17 +83,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Drops every object, coroutine and queued continuation, and sets time back to 0.
+        /// Destroys every object, as quitting the player does, drops every coroutine and queued
+        /// continuation, and sets time back to 0.
         /// </summary>
         public static void Reset()
         {
             foreach (GameObject go in gameObjects.ToArray())
             {
-                foreach (Component component in go.components)
-                {
-                    component.isDestroyed = true;
-                }
-                go.isDestroyed = true;
+                if (go && go.transform.parent == null) DestroyNow(go);
             }
             gameObjects.Clear();
             coroutines.Clear();

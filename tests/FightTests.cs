@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Linq;
+using BeastBreaker;
+using BeastBreaker.Battle;
+using BeastBreaker.Beasts;
+using BeastBreaker.Player.Weapons;
+using Play;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Whole fights in the battle scene that play/ builds, driven by the player's commands.
+    /// </summary>
+    public class FightTests
+    {
+        private readonly List<string> log = new List<string>();
+
+        private Host StartSwordFight()
+        {
+            Host host = Game.Start(1, null, this.log.Add);
+            host.Command("gui Test Setup");
+            host.Command("button Sword");
+            this.WaitForPlayerTurn(1);
+            return host;
+        }
+
+        private void WaitForPlayerTurn(int count)
+        {
+            Assert.True(EngineLoop.RunUntil(() => this.Phases().Count(p => p == "Resolve Avatar Turn") >= count));
+        }
+
+        private List<string> Phases()
+        {
+            return this.log.Where(l => l.StartsWith("Phase: ")).Select(l => l.Split('\n')[0].Substring(7)).ToList();
+        }
+
+        private static T Shown<T>(string name) where T : Component
+        {
+            return Object.FindObjectsOfType<T>().Single(c => c.name == name);
+        }
+
+        [Fact]
+        public void TestSetupStartsTheChosenSwordFight()
+        {
+            this.StartSwordFight();
+
+            FightManager fight = FightManager.I;
+            Assert.IsType<SwordViewController>(fight.avatar.weapon);
+            Assert.False(Object.FindObjectOfType<BowViewController>());
+            Assert.False(Object.FindObjectOfType<TestSetup>());
+            Assert.Equal("Basic(Clone)", fight.beast.name);
+            Assert.Equal(new Vector3(0f, -700f, 0f), fight.avatar.transform.position);
+        }
+
+        [Fact]
+        public void BattleSetupTakesWeaponEssenceAndStartBonus()
+        {
+            Host host = Game.Start(1, new BattleSpec { weapon = BeastBreaker.Data.WeaponType.Bow, essence = BeastBreaker.Data.EssenceType.Acid, essenceStrength = 2, didPlayerStartFight = true }, this.log.Add);
+            this.WaitForPlayerTurn(1);
+
+            var avatar = FightManager.I.avatar;
+            Assert.IsType<BowViewController>(avatar.weapon);
+            Assert.StartsWith("AcidStrong", avatar.essence.name);
+            // 20% of the max charge, let past the max.
+            Assert.Equal(Mathf.FloorToInt(avatar.charge.max * 0.2f), avatar.charge.amount);
+        }
+
+        [Fact]
+        public void RoundRunsItsPhasesInOrder()
+        {
+            Host host = this.StartSwordFight();
+            host.Command("key T");
+            this.WaitForPlayerTurn(2);
+
+            Assert.Equal(new[] { "BEGIN", "Plan Beast Turn", "Play Beast Setup Animation", "Resolve Avatar Turn", "Resolve Beast Attack", "Plan Beast Turn", "Play Beast Setup Animation", "Resolve Avatar Turn" }, this.Phases());
+        }
+
+        [Theory]
+        [InlineData(EndCondition.BEAST_FLEE, "RampageAlert")]
+        [InlineData(EndCondition.PLAYER_DIED, "DiedAlert")]
+        [InlineData(EndCondition.BEAST_DIED, "DefeatedAlert")]
+        public void FightEndsWithItsAlertAndHandsOnTheBattleData(EndCondition end, string alert)
+        {
+            Host host = this.StartSwordFight();
+            TextAlertView alertView = Object.FindObjectOfType<FightOverView>().GetComponentsInChildren<TextAlertView>(true).Single(a => a.name == alert);
+            switch (end)
+            {
+                case EndCondition.BEAST_FLEE:
+                    // A calm beast at aggro 3 flees after three of its turns; the avatar lives
+                    // through their attacks.
+                    FightManager.I.avatar.entity.health.SetAmount(10);
+                    for (int turn = 1; turn <= 3; turn++)
+                    {
+                        host.Command("key T");
+                        if (turn < 3) this.WaitForPlayerTurn(turn + 1);
+                    }
+                    break;
+                case EndCondition.PLAYER_DIED:
+                    host.Command("menu Avatar(Clone) Die");
+                    host.Command("key T");
+                    break;
+                case EndCondition.BEAST_DIED:
+                    host.Command("menu Body Die");
+                    host.Command("key T");
+                    break;
+            }
+            host.Command("wait 300");
+
+            Assert.Equal(end, Game.postGameData.endCondition);
+            Assert.NotEmpty(Game.postGameData.stats);
+            Assert.Contains(this.log, l => l.StartsWith("Post-game: " + end));
+            Assert.Contains(this.log, l => l.StartsWith($"  [{alert}Text] "));
+        }
+
+        [Fact]
+        public void ShotBouncesOffTheWallAndBreaksAScale()
+        {
+            Host host = Game.Start(1, null, this.log.Add);
+            // A small arena puts the bottom wall between the spawn point and the beast's scale.
+            Beast beastPrefab = Build.Prefabs<Beast>().First(b => b.name == "Basic");
+            beastPrefab.arenaSize = 1600f;
+            beastPrefab.GetComponent<AvatarSpawnPoints>().points[0] = new Vector2(0f, -400f);
+            host.Command("gui Test Setup");
+            host.Command("button Sword");
+            this.WaitForPlayerTurn(1);
+            Entity scale = Shown<Entity>("Body Scale B");
+
+            host.Command("key Q");
+            host.Command("aim 0 -480");
+            host.Command("click");
+
+            Assert.False(scale.isAlive);
+            Assert.True(FightManager.I.avatar.transform.position.y > -400f);
+        }
+
+        [Fact]
+        public void GoldScaleGivesAnActionAndAmmo()
+        {
+            Host host = this.StartSwordFight();
+            var avatar = FightManager.I.avatar;
+            avatar.ammo.SetAmount(1);
+            Vector3 gold = FightManager.I.beast.goldScale.transform.position;
+
+            host.Command("key Q");
+            host.Command($"aim {gold.x} {gold.y}");
+            host.Command("click");
+
+            // The slash spent one of the two actions; the gold scale gave it back.
+            Assert.False(FightManager.I.beast.goldScale);
+            Assert.Equal(2, avatar.actions.amount);
+            Assert.Equal(2, avatar.ammo.amount);
+            Assert.Contains(this.log, l => l.EndsWith("] +1 Action!"));
+        }
+    }
+}
