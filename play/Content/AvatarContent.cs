@@ -17,13 +17,15 @@ namespace Play
         public static readonly string[] triggers = { "Idle", "Run", "Crawl", "StopCrawl", "Die", "StopSide", "StopUp", "StopDown" };
 
         public static ShakeDefinition shake;
+        /// <summary>The aim preview every projectile needs, the avatar's and spawned ones.</summary>
+        public static AimView aimView;
 
         public static void Build()
         {
             shake = Play.Build.Asset<ShakeDefinition>("Hit Shake");
             GameObject go = Play.Build.Prefab("Avatar");
             go.Add<Entity>(e => e.team = EntityTeam.PLAYERS);
-            go.Add<Projectile>(p => p.aimViewPrefab = AimViewPrefab());
+            go.Add<Projectile>(p => p.aimViewPrefab = aimView = AimViewPrefab());
             go.Add<Avatar>(a => a.damageShake = a.blockedShake = shake);
             go.Add<PickupCollector>(c => c.pickupMask = 1 << (int)GameLayer.AvatarAttack);
             go.Add<Animator>().runtimeAnimatorController = Controller();

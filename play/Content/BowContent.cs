@@ -24,6 +24,7 @@ namespace Play
         {
             Projectile stuck = Projectile("StuckArrow", 15f), arrow = Projectile("Arrow", 15f);
             arrow.gameObject.Add<Arrow>();
+            stuck.aimViewPrefab = arrow.aimViewPrefab = AvatarContent.aimView;
 
             var single = Bow("Shoot", "1 ammo: an arrow flies 8 steps, faster each step, +1 charge a step; it sticks in the part it hits for 1 damage.", 0, 1, Shot(stuck, 8, false));
             single.projectileData.destroyWhenDone = false;
@@ -45,10 +46,10 @@ namespace Play
             Do<DamageEffect>(impact);
             Do<StopMovingEffect>(impact, null, typeof(BounceCountCondition)).gameObject.Add<BounceCountCondition>(c => { c.comparison = CompareOp.GreaterOrEqual; c.threshold = 2; });
 
-            var phantom = Bow("Phantom Arrow", "1 ammo: an arrow flies 14 steps and passes through the arena's walls to the far side; 1 damage per 3 steps flown.", 10, 1, Shot(arrow, 14, true));
+            var phantom = Bow("Phantom Arrow", "1 ammo: an arrow flies 32 steps and passes through the arena's walls to the far side; 1 damage per 8 steps flown.", 10, 1, Shot(arrow, 32, true));
             impact = On<ProjectileImpactEvent>(phantom);
             Do<WrapArenaEffect>(impact, null, typeof(ImpactArenaCondition));
-            Do<DamageByDistanceEffect>(impact);
+            Do<DamageByDistanceEffect>(impact, d => d.stepsPerDamage = 8);
             Do<ShakeEffect>(On<ProjectileEndMoveEvent>(phantom), s => s.shake = AvatarContent.shake);
 
             var burst = Bow("Burst Shot", "All ammo: an arrow flies 8 steps, damage = the beast's defense; past 3 steps it bursts into 3 shards flying back. Each blasts 1 damage where it stops.", 20, 1, Shot(arrow, 8, false));

@@ -21,6 +21,7 @@ namespace Play
 
         public static void Build()
         {
+            WeaponBuild.Build();
             const AbilityMovementType run = AbilityMovementType.Player;
             var slash = Ability<SwordShieldAbility>("Slash", "Run 5 steps: 1 damage and 5 charge per hit.", 0, run, Shot(null, 5, true));
             GameObject impact = On<ProjectileImpactEvent>(slash);
