@@ -27,7 +27,7 @@ namespace Play
             go.Add<Entity>(e => e.team = EntityTeam.PLAYERS);
             go.Add<Projectile>(p => p.aimViewPrefab = aimView = AimViewPrefab());
             go.Add<Avatar>(a => a.damageShake = a.blockedShake = shake);
-            go.Add<PickupCollector>(c => c.pickupMask = 1 << (int)GameLayer.AvatarAttack);
+            go.Add<PickupCollector>(c => c.pickupMask = 1 << (int)ItemContent.PickupLayer);
             go.Add<Animator>().runtimeAnimatorController = Controller();
             GameObject root1 = Play.Build.Child(go, "Root1"), root2 = Play.Build.Child(root1, "Root2");
             GameObject aim = Play.Build.Child(root2, "AimBone");

@@ -7,7 +7,7 @@ using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
 using BeastBreaker.Shared;
 using UnityEngine;
-using static Play.WeaponBuild;
+using static Play.ItemContent;
 using CompareOp = BeastBreaker.Player.Ability.PlayerAbilityEffectCondition.CompareOp;
 
 namespace Play
@@ -24,7 +24,6 @@ namespace Play
         {
             Projectile stuck = Projectile("StuckArrow", 15f), arrow = Projectile("Arrow", 15f);
             arrow.gameObject.Add<Arrow>();
-            stuck.aimViewPrefab = arrow.aimViewPrefab = AvatarContent.aimView;
 
             var single = Bow("Shoot", "1 ammo: an arrow flies 8 steps, faster each step, +1 charge a step; it sticks in the part it hits for 1 damage.", 0, 1, Shot(stuck, 8, false));
             single.projectileData.destroyWhenDone = false;

@@ -6,7 +6,7 @@ using BeastBreaker.Player.Ability.Conditions;
 using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
 using UnityEngine;
-using static Play.WeaponBuild;
+using static Play.ItemContent;
 using CompareOp = BeastBreaker.Player.Ability.PlayerAbilityEffectCondition.CompareOp;
 
 namespace Play
@@ -21,7 +21,6 @@ namespace Play
 
         public static void Build()
         {
-            WeaponBuild.Build();
             const AbilityMovementType run = AbilityMovementType.Player;
             var slash = Ability<SwordShieldAbility>("Slash", "Run 5 steps: 1 damage and 5 charge per hit.", 0, run, Shot(null, 5, true));
             GameObject impact = On<ProjectileImpactEvent>(slash);
@@ -41,9 +40,9 @@ namespace Play
             var rush = Ability<SwordShieldAbility>("Blood Rush", "Lose 1 health (block does not stop it) for +2 strength during this run of 6 steps: 1 damage per hit.", 10, run, Shot(null, 6, true));
             GameObject start = On<AbilityStartEvent>(rush);
             Do<LoseHealthEffect>(start, l => l.ignoreBlock = true);
-            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = strength; a.value = 2; });
+            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = statusEffects["IncreaseStrength"]; a.value = 2; });
             Do<DamageEffect>(On<ProjectileImpactEvent>(rush));
-            Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = strength);
+            Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = statusEffects["IncreaseStrength"]);
 
             var execute = Ability<SwordShieldAbility>("Execute", "Heal 1, run 4 steps: a hit takes half the part's health; after 2 steps it also builds 2 stun.", 20, run, Shot(null, 4, true));
             Do<GainHealthEffect>(On<AbilityStartEvent>(execute));
