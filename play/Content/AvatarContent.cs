@@ -14,7 +14,7 @@ namespace Play
     /// </summary>
     public static class AvatarContent
     {
-        public static readonly string[] triggers = { "Idle", "Run", "Crawl", "StopCrawl", "Die", "StopSide", "StopUp", "StopDown" };
+        private static readonly string[] Triggers = { "Idle", "Run", "Crawl", "StopCrawl", "Die", "StopSide", "StopUp", "StopDown" };
 
         public static ShakeDefinition shake;
         /// <summary>The aim preview every projectile needs, the avatar's and spawned ones.</summary>
@@ -53,7 +53,7 @@ namespace Play
         private static RuntimeAnimatorController Controller()
         {
             var controller = new RuntimeAnimatorController { name = "Avatar" };
-            foreach (string trigger in triggers)
+            foreach (string trigger in Triggers)
             {
                 AnimatorState state = controller.AddState(trigger, new AnimationClip { name = trigger, length = 0.3f, loop = trigger is "Idle" or "Run" or "Crawl" or "Die" });
                 state.next = "Idle";

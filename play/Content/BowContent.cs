@@ -43,7 +43,7 @@ namespace Play
             volley.projectileData.delayPerRepeat = 0.05f;
             impact = On<ProjectileImpactEvent>(volley);
             Do<DamageEffect>(impact);
-            Do<StopMovingEffect>(impact, null, typeof(BounceCountCondition)).gameObject.Add<BounceCountCondition>(c => { c.comparison = CompareOp.GreaterOrEqual; c.threshold = 2; });
+            Do<StopMovingEffect>(impact, null).gameObject.Add<BounceCountCondition>(c => { c.comparison = CompareOp.GreaterOrEqual; c.threshold = 2; });
 
             var phantom = Bow("Phantom Arrow", "1 ammo: an arrow flies 32 steps and passes through the arena's walls to the far side; 1 damage per 8 steps flown.", 10, 1, Shot(arrow, 32, true));
             impact = On<ProjectileImpactEvent>(phantom);
@@ -60,7 +60,7 @@ namespace Play
             var shards = Shot(arrow, 3, false);
             shards.repeatMode = ProjectileRepeatMode.Fixed;
             shards.repeatCount = 3;
-            Do<SpawnProjectile>(impact, s => s.projectileData = shards, typeof(StepsTakenCondition)).gameObject.Add<StepsTakenCondition>(c => { c.comparison = CompareOp.Greater; c.threshold = 3; });
+            Do<SpawnProjectile>(impact, s => s.projectileData = shards).gameObject.Add<StepsTakenCondition>(c => { c.comparison = CompareOp.Greater; c.threshold = 3; });
             Do<SpawnAoe>(On<ProjectileEndMoveEvent>(burst), s => s.aoePrefab = blast);
             Do<DamageEffect>(On<ProjectileAoeOverlapEvent>(burst));
 

@@ -31,7 +31,7 @@ namespace Play
             var bash = Ability<SwordShieldAbility>("Shield Bash", "Gain 2 block, run 3 steps: while you hold block, a hit spends 1 of it for 2 damage. A wall gives +1 action.", 0, run, Shot(null, 3, true));
             Do<GainBlockEffect>(On<AbilityStartEvent>(bash), g => g.amount = 2);
             impact = On<ProjectileImpactEvent>(bash);
-            Do<DamageEffect>(impact, d => d.baseDamage = 2, typeof(BlockAmountCondition)).gameObject.Add<BlockAmountCondition>(c => c.comparison = CompareOp.Greater);
+            Do<DamageEffect>(impact, d => d.baseDamage = 2).gameObject.Add<BlockAmountCondition>(c => c.comparison = CompareOp.Greater);
             Do<ConsumeBlockEffect>(impact);
             Do<GainActionsEffect>(impact, null, typeof(ImpactArenaCondition));
             Do<ShakeEffect>(impact, s => s.shake = AvatarContent.shake);
@@ -48,7 +48,7 @@ namespace Play
             Do<GainHealthEffect>(On<AbilityStartEvent>(execute));
             impact = On<ProjectileImpactEvent>(execute);
             Do<DamageByHealthPercentEffect>(impact);
-            Do<BuildupConditionEffect>(impact, b => { b.conditionType = BeastConditionType.Stun; b.buildupAmountFixed = 2; }, typeof(StepsTakenCondition))
+            Do<BuildupConditionEffect>(impact, b => { b.conditionType = BeastConditionType.Stun; b.buildupAmountFixed = 2; })
                 .gameObject.Add<StepsTakenCondition>(c => { c.comparison = CompareOp.GreaterOrEqual; c.threshold = 2; });
 
             equipment = new[] { Equipment(WeaponType.Sword, slash, bash, rush, execute) };
