@@ -30,7 +30,7 @@ namespace Play
     /// </summary>
     public static class Game
     {
-        private static readonly string[] ContentOrder = { "ItemContent", "AvatarContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
+        private static readonly string[] ContentOrder = { "AvatarContent", "ItemContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
 
         /// <summary>What the post-game scene received: the BattleData of the fight that ended.</summary>
         public static BattleData postGameData { get; private set; }

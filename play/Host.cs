@@ -51,6 +51,7 @@ namespace Play
                     Input.PressKey(key);
                     break;
                 case "aim":
+                    if (Camera.main == null) return this.Fail("no camera is on");
                     float[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
                     Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(xy[0], xy[1], 0f)));
                     frames = 1;
