@@ -41,6 +41,11 @@ namespace Play
             Debug.output = output;
             UnityEngine.Random.InitState(seed);
             postGameData = null;
+            // The game's static registries start empty, as a domain reload on entering play mode
+            // leaves them; EngineLoop.Reset drops the objects without their OnDisable.
+            BeastBreaker.Entity.allEntities.Clear();
+            BeastBreaker.Player.Avatar.allAvatars.Clear();
+            BeastBreaker.Projectile.allProjectiles.Clear();
             foreach (string name in ContentOrder)
             {
                 typeof(Game).Assembly.GetType("Play." + name)?.GetMethod("Build")?.Invoke(null, null);

@@ -22,7 +22,7 @@ namespace Play
     /// cores under bones, breakables, a thorny barrier, a redirect), attack zones named as the
     /// animator's Signal_TriggerAttack events, and an animator controller whose clips send the
     /// turn's signals; and the identities that point at them (displayName is the brain's name
-    /// without "Brain"). The avatar spawns at (0, -700), below every beast.
+    /// without "Brain"). The avatar spawns at (0, -500), below every beast.
     /// </summary>
     public static class BeastContent
     {
@@ -54,15 +54,15 @@ namespace Play
                     b.torsoCore = Part<BeastCore>(torso, "Torso", 0, 0, 3, true);
                     b.armBone = arm.GetComponent<BeastBone>();
                     BeastCore claw = Part<BeastCore>(arm, "Claw", 1, -1, 2);
-                    b.possibleTriggerTiles = new[] { Part<BeastScale>(torso, "Plate A", 0, -1), Part<BeastScale>(torso, "Plate B", -1, 0), Part<BeastScale>(arm, "Plate C", 2, -1) }.Select(s => s.tile).ToList();
+                    b.possibleTriggerTiles = new[] { Part<BeastScale>(torso, "Plate A", 0, -1), Part<BeastScale>(torso, "Plate B", -1, 0), Part<BeastScale>(arm, "Plate C", 2, -1) }.Select(s => s.GetComponent<Tile>()).ToList();
                     b.frontArea = Area("Front", 0, -1000);
                     b.behindArea = Area("Behind", 0, 1000);
-                    Zone("Pinch", DamageZoneTarget.ProjectilesOnly, 0, -1000, 5000, 2000, claw.entity);
+                    Zone("Pinch", DamageZoneTarget.ProjectilesOnly, 0, -1000, 5000, 2000, claw);
                 }),
                 Beast<DiamondBrain>("Crystal", Controller("Shatter"), b =>
                 {
                     GameObject body = Shielded("Facet", 0, 0, 3);
-                    Part<BeastBarrier>(body, "Spikes", -1, 1).gameObject.Add<BeastThorn>();
+                    Part<BeastBarrier>(body, "Spikes", 0, -2).gameObject.Add<BeastThorn>();
                     Part<BeastBreakable>(body, "Crystal", 0, 1, 2);
                     b.poisonSpawnPositions = new[] { Play.Build.Child(root, "Poison", 0, -1200).transform };
                     Zone("Shatter", DamageZoneTarget.AllEntities, 0, -1200, 5000, 1600);
@@ -70,8 +70,8 @@ namespace Play
                 Beast<FrogBrain>("Water", Controller("Tongue,Signal_CustomEvent=Croak"), b =>
                 {
                     GameObject body = Bone("Body");
-                    b.mainCore = Part<BeastCore>(body, "Belly", 0, 0, 3, true).entity;
-                    b.limbs = new List<Entity> { Part<BeastScale>(body, "Leg A", 1, -1).entity, Part<BeastScale>(body, "Leg B", -1, 0).entity };
+                    b.mainCore = Part<BeastCore>(body, "Belly", 0, 0, 3, true).GetComponent<Entity>();
+                    b.limbs = new List<Entity> { Part<BeastScale>(body, "Leg A", 1, -1).GetComponent<Entity>(), Part<BeastScale>(body, "Leg B", -1, 0).GetComponent<Entity>() };
                     b.croakers = new List<Entity> { Tile(body, "Croaker", 0, 1) };
                     b.tongueTiles = new List<Tile> { Tile(body, "Tongue", 0, -1).GetComponent<Tile>() };
                     string[] corners = { "topLeft", "topRight", "bottomLeft", "bottomRight" };
@@ -87,8 +87,8 @@ namespace Play
                     GameObject body = Bone("Body");
                     BeastCore core = Part<BeastCore>(body, "Body", 0, 0, 3, true);
                     var shell = (RedirectEntity)Tile(body, "Shell", 0, -1, typeof(RedirectEntity));
-                    shell.targetEntity = core.entity;
-                    Editor(shell);
+                    shell.targetEntity = core.GetComponent<Entity>();
+                    Editor(shell).tag = "BeastRedirect";
                     b.singleBulletSpawn = shell.transform;
                     Part<BeastScale>(body, "Scale A", -1, 0);
                     Part<BeastScale>(body, "Scale B", 1, -1);
@@ -99,9 +99,10 @@ namespace Play
                 {
                     root.Add<BeastGrowth>();
                     Shielded("Head", 0, 1, 2);
-                    BeastCore tail = Part<BeastCore>(Bone("Tail"), "Tail", 0, -1);
-                    Zone("Nip", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, tail.entity);
-                }),
+                    GameObject tail = Bone("Tail");
+                    Part<BeastBarrier>(tail, "Tail Guard", 1, -1);
+                    Zone("Nip", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, Part<BeastCore>(tail, "Tail", 0, -1));
+                }, 2),
                 Beast<RiggedBoarBrain>("Earth", Controller(null, "Impale Center=Impale", "Swipe Side+Turned Around=Swipe East", "Swipe Side=Swipe West", "Lunge Top+Turned Around=Lunge South", "Lunge Top=Lunge North"), b =>
                 {
                     Shielded("Body", 0, 0, 3);
@@ -124,9 +125,9 @@ namespace Play
                     (b.coreBody1, b.dorsalScale1) = Segment("Body 1", 0, 0);
                     (b.coreBody2, b.dorsalScale2) = Segment("Body 2", 1, 0);
                     (b.coreTail, b.tailScale1) = Segment("Tail", -1, 1);
-                    Zone("Corner Bite", DamageZoneTarget.AvatarsOnly, -1250, -1000, 2500, 2000, b.coreBody1.entity);
-                    Zone("Center Snaps", DamageZoneTarget.AvatarsOnly, 0, 0, 2500, 2000, b.coreBody2.entity);
-                    Zone("Tail Strike", DamageZoneTarget.AvatarsOnly, 1250, 1000, 2500, 2000, b.coreTail.entity);
+                    Zone("Corner Bite", DamageZoneTarget.AvatarsOnly, -1250, -1000, 2500, 2000, b.coreBody1);
+                    Zone("Center Snaps", DamageZoneTarget.AvatarsOnly, 0, 0, 2500, 2000, b.coreBody2);
+                    Zone("Tail Strike", DamageZoneTarget.AvatarsOnly, 1250, 1000, 2500, 2000, b.coreTail);
                     Zone("Cross Attack", DamageZoneTarget.AvatarsOnly, -1250, -1000, 2500, 2000);
                 }),
                 Beast<RoughDraftBrain>("Paper", Controller("Slam"), b =>
@@ -143,8 +144,8 @@ namespace Play
                 {
                     GameObject body = Shielded("Fin", 0, 0, 2);
                     b.finCore = vitals[0];
-                    b.tailCore = Part<BeastCore>(body, "Tail", 0, 1, 2, true).entity;
-                    List<Tile> tiles = body.GetComponentsInChildren<BeastScale>(true).Select(s => s.tile).ToList();
+                    b.tailCore = Part<BeastCore>(body, "Tail", 0, 1, 2, true).GetComponent<Entity>();
+                    List<Tile> tiles = body.GetComponentsInChildren<BeastScale>(true).Select(s => s.GetComponent<Tile>()).ToList();
                     (b.possibleChompTriggerTiles, b.possibleSlashTriggerTiles, b.possibleSwipeTriggerTiles) = (tiles.GetRange(0, 1), tiles.GetRange(1, 1), tiles.GetRange(2, 1));
                     (b.topTri, b.rightTri, b.bottomTri, b.leftTri) = (Area("Top", 0, 1200, 3), Area("Right", 1800, 0, 3), Area("Bottom", 0, -1200, 3), Area("Left", -1800, 0, 3));
                     Zone("Chomp", DamageZoneTarget.AvatarsOnly, 0, -1000, 2500, 2000);
@@ -154,9 +155,10 @@ namespace Play
 
         /// <summary>
         /// A beast prefab named as its brain without "Brain", registered addressable, and its
-        /// identity; parts adds the tiles and attacks under it. Tiles a hex step apart are adjacent.
+        /// identity with strength and defense stats; parts adds the tiles and attacks under it.
+        /// Tiles a hex step apart are adjacent.
         /// </summary>
-        private static BeastIdentity Beast<T>(string element, RuntimeAnimatorController controller, Action<T> parts) where T : BeastBrain
+        private static BeastIdentity Beast<T>(string element, RuntimeAnimatorController controller, Action<T> parts, int stats = 1) where T : BeastBrain
         {
             string name = typeof(T).Name.Replace("Brain", "");
             root = rig = Play.Build.Prefab(name);
@@ -170,7 +172,7 @@ namespace Play
                 a.coreMaterials = new BeastTileMaterials { innerMaterial = cores };
                 a.barrierMaterials = new BeastTileMaterials { innerMaterial = barriers };
             });
-            root.Add<AvatarSpawnPoints>().points.Add(new Vector2(0f, -700f));
+            root.Add<AvatarSpawnPoints>().points.Add(new Vector2(0f, -500f));
             parts(root.Add<T>());
             beast.vitals = vitals;
 
@@ -189,8 +191,7 @@ namespace Play
                 i.displayName = name;
                 i.element = element;
                 i.battlePrefab = new AssetReferenceBeast(name);
-                i.strength = 2;
-                i.defense = 2;
+                i.strength = i.defense = stats;
             });
         }
 
@@ -261,7 +262,7 @@ namespace Play
         /// An attack zone: a box of w by h centred at (x, y), fired by the animator event of its
         /// name, live while its attackers are.
         /// </summary>
-        private static void Zone(string name, DamageZoneTarget target, float x, float y, float w, float h, params Entity[] attackers)
+        private static void Zone(string name, DamageZoneTarget target, float x, float y, float w, float h, params Component[] attackers)
         {
             GameObject go = Play.Build.Child(rig, name, x, y);
             go.Add<TileShape_Polygon>(s => s.sides = 4);
@@ -270,7 +271,7 @@ namespace Play
             Editor(go.Add<BeastAttack>(a =>
             {
                 a.damageTarget = target;
-                a.attackingEntities = attackers.ToList();
+                a.attackingEntities = attackers.Select(e => e.GetComponent<Entity>()).ToList();
             }));
         }
 
