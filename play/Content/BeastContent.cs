@@ -44,7 +44,11 @@ namespace Play
             {
                 Beast<BasicBrain>("Earth", Controller("Bite"), b =>
                 {
-                    Shielded("Body", 0, 0, 3);
+                    GameObject body = Bone("Body");
+                    Part<BeastCore>(body, "Body", 0, 0, 3, true);
+                    Part<BeastScale>(body, "Scale A", -1, 0);
+                    Part<BeastScale>(body, "Scale B", 1, -1);
+                    Part<BeastScale>(body, "Scale C", 0, 1);
                     Zone("Bite", DamageZoneTarget.AvatarsOnly, 0, 0, 5000, 4000);
                 }),
                 Beast<BeetleBrain>("Metal", Controller("Pinch"), b =>
