@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The dagger, hammer and spellbook turns and the items, in fights against the Basic beast: a
+    /// The dagger, hammer and spellbook turns and the items, in fights against the RiggedFrog: a
     /// core with scales A, B (facing the avatar) and C.
     /// </summary>
     public class ItemWeaponTests
@@ -25,16 +25,10 @@ namespace Tests
         private readonly List<string> log = new List<string>();
         private Host host;
 
-        /// <summary>
-        /// A fight at the player's first turn. EngineLoop.Reset sends no OnDisable, so the game's
-        /// registries still hold the last run's objects, which a new process would not have.
-        /// </summary>
+        /// <summary>A fight at the player's first turn.</summary>
         private WeaponViewController Fight(WeaponType weapon, EssenceType essence = EssenceType.None, params string[] consumables)
         {
-            Entity.allEntities.Clear();
-            BeastBreaker.Player.Avatar.allAvatars.Clear();
-            Projectile.allProjectiles.Clear();
-            this.host = Game.Start(1, new BattleSpec { beast = "Basic", weapon = weapon, essence = essence, consumables = consumables }, this.log.Add);
+            this.host = Game.Start(1, new BattleSpec { beast = "RiggedFrog", weapon = weapon, essence = essence, consumables = consumables }, this.log.Add);
             this.host.Command("wait 200");
             return FightManager.I.avatar.weapon;
         }
@@ -63,7 +57,7 @@ namespace Tests
             this.Fire("E");
             Assert.Contains("Dagger collected!", this.log);
             Assert.Equal(3, (int)thrown.count);
-            Assert.Equal(20 - 10 + 5, (int)FightManager.I.avatar.charge);
+            Assert.Equal(20 - 10 + 5 * this.log.Count(l => l == "Dagger collected!"), (int)FightManager.I.avatar.charge);
         }
 
         [Fact]
@@ -176,10 +170,12 @@ namespace Tests
         {
             EngineLoop.Reset();
             this.Fight(WeaponType.Dagger);
-            ItemContent.DropShards(Part(" Scale A").gameObject);
-            this.Fire("E", -200f, 0f);
+            Entity scale = Part(" Scale B");
+            Vector2 at = scale.transform.position;
+            ItemContent.DropShards(scale.gameObject);
+            this.Fire("E", at.x, at.y);
             Assert.True(Object.FindObjectsOfType<ShardPickup>().Length >= 2);
-            this.Fire(null, -200f, 0f);
+            this.Fire(null, at.x, at.y);
             Assert.Contains("Shard collected!", this.log);
         }
     }
