@@ -23,6 +23,7 @@ namespace Tests
         private Beast beast;
 
         private Avatar avatar => FightManager.I.avatar;
+        private int strength => this.beast.stats.strength;
         private int hurt => this.avatar.entity.health.max - this.avatar.entity.health.amount;
 
         /// <summary>The fight against the named beast through BattleSetup, at the player's first turn.</summary>
@@ -66,7 +67,7 @@ namespace Tests
                 EngineLoop.Reset();
                 this.Fight<BeastBrain>(name);
                 this.EndTurn();
-                Assert.Equal((name, (int)this.beast.stats.strength), (name, this.hurt));
+                Assert.Equal((name, this.strength), (name, this.hurt));
                 Assert.Contains(this.log, l => l.StartsWith($"{this.beast.name}: Received Beast Turn Resolved Signal"));
             }
         }
@@ -81,7 +82,7 @@ namespace Tests
             this.EndTurn();
             Assert.Equal(("Swipe Side", true, 0), (boar.plan, this.beast.animator.GetBool("Turned Around"), this.hurt));
             this.EndTurn();
-            Assert.Equal(1, this.hurt);
+            Assert.Equal(this.strength, this.hurt);
         }
 
         [Fact]
@@ -121,7 +122,7 @@ namespace Tests
             Assert.Equal(("Tail Strike", 0), (shark.plan, this.hurt));
             Assert.True(shark.flipConstraint.data.constrainedObject.localScale.x < 0f);
             this.EndTurn();
-            Assert.Equal(1, this.hurt);
+            Assert.Equal(this.strength, this.hurt);
         }
 
         [Fact]
@@ -210,7 +211,7 @@ namespace Tests
             EngineLoop.Reset();
             this.Fight<DiamondBrain>("Diamond");
             this.Shoot(0f, 0f);
-            Assert.Equal(1, this.hurt);
+            Assert.Equal(this.beast.thornDamage, this.hurt);
             Assert.True(this.Part<Entity>("Spikes").isAlive);
         }
 
@@ -255,7 +256,7 @@ namespace Tests
             this.EndTurn();
             Assert.Equal((0, 1), (this.hurt, this.log.Count(l => l.Contains("Waiting for Setup Signal"))));
             this.EndTurn();
-            Assert.Equal(1, this.hurt);
+            Assert.Equal(this.strength, this.hurt);
         }
 
         [Fact]
@@ -279,7 +280,7 @@ namespace Tests
             this.Fight<MiniBeastBrain>("MiniBeast");
             this.Condition(BeastConditionType.Weak);
             this.EndTurn();
-            Assert.Equal((1, 0.5f, 1), ((int)this.beast.stats.strength, this.beast.GetAttack("Nip").damageModifier, this.hurt));
+            Assert.Equal((1, 0.5f, 1), (this.strength, this.beast.GetAttack("Nip").damageModifier, this.hurt));
         }
     }
 }

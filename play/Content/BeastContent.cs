@@ -22,7 +22,7 @@ namespace Play
     /// cores under bones, breakables, a thorny barrier, a redirect), attack zones named as the
     /// animator's Signal_TriggerAttack events, and an animator controller whose clips send the
     /// turn's signals; and the identities that point at them (displayName is the brain's name
-    /// without "Brain"). The avatar spawns at (0, -500), below every beast.
+    /// without "Brain"). The avatar spawns at (0, -700), below every beast.
     /// </summary>
     public static class BeastContent
     {
@@ -44,13 +44,9 @@ namespace Play
             {
                 Beast<BasicBrain>("Earth", Controller("Bite"), b =>
                 {
-                    GameObject body = Bone("Body");
-                    Part<BeastCore>(body, "Body", 0, 0, 3, true);
-                    Part<BeastScale>(body, "Scale A", -1, 0);
-                    Part<BeastScale>(body, "Scale B", 1, -1);
-                    Part<BeastScale>(body, "Scale C", 0, 1);
+                    Shielded("Body", 0, 0, 3);
                     Zone("Bite", DamageZoneTarget.AvatarsOnly, 0, 0, 5000, 4000);
-                }),
+                }, 1),
                 Beast<BeetleBrain>("Metal", Controller("Pinch"), b =>
                 {
                     GameObject arm = Bone("Arm");
@@ -106,7 +102,7 @@ namespace Play
                     GameObject tail = Bone("Tail");
                     Part<BeastBarrier>(tail, "Tail Guard", 1, -1);
                     Zone("Nip", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, Part<BeastCore>(tail, "Tail", 0, -1));
-                }, 2),
+                }),
                 Beast<RiggedBoarBrain>("Earth", Controller(null, "Impale Center=Impale", "Swipe Side+Turned Around=Swipe East", "Swipe Side=Swipe West", "Lunge Top+Turned Around=Lunge South", "Lunge Top=Lunge North"), b =>
                 {
                     Shielded("Body", 0, 0, 3);
@@ -159,10 +155,10 @@ namespace Play
 
         /// <summary>
         /// A beast prefab named as its brain without "Brain", registered addressable, and its
-        /// identity with strength and defense stats; parts adds the tiles and attacks under it.
+        /// identity (defense 2); parts adds the tiles and attacks under it.
         /// Tiles a hex step apart are adjacent.
         /// </summary>
-        private static BeastIdentity Beast<T>(string element, RuntimeAnimatorController controller, Action<T> parts, int stats = 1) where T : BeastBrain
+        private static BeastIdentity Beast<T>(string element, RuntimeAnimatorController controller, Action<T> parts, int strength = 2) where T : BeastBrain
         {
             string name = typeof(T).Name.Replace("Brain", "");
             root = rig = Play.Build.Prefab(name);
@@ -176,7 +172,7 @@ namespace Play
                 a.coreMaterials = new BeastTileMaterials { innerMaterial = cores };
                 a.barrierMaterials = new BeastTileMaterials { innerMaterial = barriers };
             });
-            root.Add<AvatarSpawnPoints>().points.Add(new Vector2(0f, -500f));
+            root.Add<AvatarSpawnPoints>().points.Add(new Vector2(0f, -700f));
             parts(root.Add<T>());
             beast.vitals = vitals;
 
@@ -195,7 +191,8 @@ namespace Play
                 i.displayName = name;
                 i.element = element;
                 i.battlePrefab = new AssetReferenceBeast(name);
-                i.strength = i.defense = stats;
+                i.strength = strength;
+                i.defense = 2;
             });
         }
 
