@@ -74,7 +74,7 @@ namespace Play
             RectTransform canvasTransform = Rect(canvas, 960f, 540f, 1920f, 1080f);
             canvas.Add<Canvas>();
             GameObject fightViewObject = UI(canvas, "FightView", 0f, 0f, 1920f, 1080f);
-            var fightView = fightViewObject.Add<FightView>(v => v.playfield = Rect(UI(fightViewObject, "Playfield", 0f, 60f, 1500f, 1000f)));
+            var fightView = fightViewObject.Add<FightView>(v => v.playfield = Rect(UI(fightViewObject, "Playfield", 0f, 0f, 1300f, 800f)));
 
             var conditionViews = UI(canvas, "BeastConditions", -860f, 300f, 200f, 300f);
             float conditionY = 0f;

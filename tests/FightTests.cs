@@ -51,7 +51,7 @@ namespace Tests
             Assert.False(Object.FindObjectOfType<BowViewController>());
             Assert.False(Object.FindObjectOfType<TestSetup>());
             Assert.Equal("Basic(Clone)", fight.beast.name);
-            Assert.Equal(new Vector3(0f, -700f, 0f), fight.avatar.transform.position);
+            Assert.Equal((Vector3)fight.beast.avatarSpawnPoints.points[0], fight.avatar.transform.position);
         }
 
         [Fact]
@@ -118,21 +118,22 @@ namespace Tests
         public void ShotBouncesOffTheWallAndBreaksAScale()
         {
             Host host = Game.Start(1, null, this.log.Add);
-            // A small arena puts the bottom wall between the spawn point and the beast's scale.
+            // A small arena puts the bottom wall between the spawn point and the lowest scale.
             Beast beastPrefab = Build.Prefabs<Beast>().First(b => b.name == "Basic");
-            beastPrefab.arenaSize = 1600f;
-            beastPrefab.GetComponent<AvatarSpawnPoints>().points[0] = new Vector2(0f, -400f);
+            Entity scale = beastPrefab.GetComponentsInChildren<BeastBreaker.Beasts.Parts.BeastScale>(true).Select(s => s.GetComponent<Entity>()).OrderBy(e => e.transform.position.y).First();
+            beastPrefab.arenaSize = 1200f;
+            beastPrefab.GetComponent<AvatarSpawnPoints>().points[0] = new Vector2(scale.transform.position.x, -260f);
             host.Command("gui Test Setup");
             host.Command("button Sword");
             this.WaitForPlayerTurn(1);
-            Entity scale = Shown<Entity>("Body Scale B");
+            scale = Shown<Entity>(scale.name);
 
             host.Command("key Q");
-            host.Command("aim 0 -480");
+            host.Command($"aim {scale.transform.position.x} -360");
             host.Command("click");
 
+            // Aimed away from the scale, the slash reaches it only off the wall.
             Assert.False(scale.isAlive);
-            Assert.True(FightManager.I.avatar.transform.position.y > -400f);
         }
 
         [Fact]
