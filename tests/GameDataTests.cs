@@ -4,6 +4,14 @@ using System.Linq;
 using System.Reflection;
 using BeastBreaker;
 using BeastBreaker.Battle;
+using BeastBreaker.Battle.Consumables;
+using BeastBreaker.Beasts;
+using BeastBreaker.Beasts.Brains;
+using BeastBreaker.Beasts.Conditions;
+using BeastBreaker.Data;
+using BeastBreaker.Player;
+using BeastBreaker.Player.Ability;
+using BeastBreaker.Records;
 using BeastBreaker.Resources;
 using TMPro;
 using UnityEngine;
@@ -66,6 +74,81 @@ namespace Tests
             view.SetResource(null);
             cost.Gain();
             Assert.Equal("", view.text.text);
+        }
+
+        [Fact]
+        public void DamageTakesBlockFirstThenHealthAndKillsAtZero()
+        {
+            EngineLoop.Reset();
+            var entity = new GameObject("Scale").AddComponent<Entity>();
+            entity.health.SetMax(4);
+            entity.block.Gain(3);
+            DamageRecord damaged = null;
+            DeathRecord died = null;
+            entity.onDamaged += record => { damaged = record; };
+            entity.onDie += record => { died = record; };
+
+            entity.Damage(5, null);
+            Assert.Equal((0, 2, 3), (entity.block.amount, entity.health.amount, damaged.blockRemoved));
+            Assert.Null(died);
+
+            entity.Damage(4, null, null, true);
+            Assert.Equal(0, entity.health.amount);
+            Assert.NotNull(died);
+            Assert.False(entity.isAlive);
+        }
+
+        [Fact]
+        public void BeastSetupCapsEachBuildupAtItsLevelScaledByModifiers()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Beast");
+            go.AddComponent<BasicBrain>();
+            var beast = go.GetComponent<Beast>();
+            beast.vitals = new List<Entity>();
+            var identity = ScriptableObject.CreateInstance<BeastIdentity>();
+            identity.aggro = 2;
+            beast.stats = new BeastStats(identity, 10);
+            beast.stats.modifiers.Add(new BeastModifier { type = BeastModifier.Type.RequiredToGain, conditionType = BeastConditionType.Slow });
+            beast.stats.modifiers.Add(new BeastModifier { type = BeastModifier.Type.ResistToGain, conditionType = BeastConditionType.Anger });
+            beast.stats.modifiers.Add(new BeastModifier { type = BeastModifier.Type.ResistToGain, conditionType = BeastConditionType.Weak });
+            beast.stats.modifiers.Add(new BeastModifier { type = BeastModifier.Type.RequiredToGain, conditionType = BeastConditionType.Weak });
+            beast.Setup();
+
+            Assert.Equal(new[] { 7, 10, 13, 10, 13 }, Enum.GetValues<BeastConditionType>().Select(c => beast.GetConditionBuildup(c).max));
+            beast.AddConditionBuildup(BeastConditionType.Anger, 5);
+            Assert.False(beast.isAngry);
+            beast.AddConditionBuildup(BeastConditionType.Anger, 5);
+            Assert.True(beast.isAngry);
+            Assert.Equal(7, beast.GetConditionBuildup(BeastConditionType.Anger).amount);
+            Assert.Equal(3, beast.stats.aggro.amount);
+        }
+
+        [Fact]
+        public void ConsumableLeavesTheAvatarWhenItsLastUseEnds()
+        {
+            EngineLoop.Reset();
+            var avatar = new GameObject("Avatar").AddComponent<Avatar>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var prefab = new GameObject("Potion").AddComponent<Consumable>();
+            prefab.transform.SetParent(prefabs.transform);
+            prefab.data = ScriptableObject.CreateInstance<ConsumableData>();
+            prefab.data.uses = 2;
+            prefab.ability = new GameObject("Drink").AddComponent<ConsumableAbility>();
+            prefab.ability.transform.SetParent(prefab.transform);
+            var removed = new List<Consumable>();
+            avatar.onConsumableRemoved += c => { removed.Add(c); };
+
+            avatar.AddConsumable(prefab);
+            Consumable potion = avatar.GetComponentInChildren<Consumable>();
+            potion.ability.StartListeners();
+            avatar.onAbilityEnd.Invoke(potion.ability);
+            Assert.Empty(removed);
+            avatar.onAbilityEnd.Invoke(potion.ability);
+            Assert.Equal(new[] { potion }, removed);
+            EngineLoop.Frame();
+            Assert.False(potion);
         }
     }
 }
