@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode): the scenes are
 // builders the host registers by name; loading one, in the next frame as Unity does, destroys
-// every object of the current scene, runs the builder and then raises sceneLoaded.
+// every object of the current scene (not those kept by DontDestroyOnLoad), runs the builder and
+// then raises sceneLoaded with the new scene's root objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace UnityEngine.SceneManagement
                 if (go && go.transform.parent == null && !go.keepOnLoad) EngineLoop.DestroyNow(go);
             }
             builders[sceneName]();
-            GameObject[] roots = EngineLoop.AllGameObjects().Where(go => go.transform.parent == null).ToArray();
+            GameObject[] roots = EngineLoop.AllGameObjects().Where(go => go.transform.parent == null && !go.keepOnLoad).ToArray();
             sceneLoaded?.Invoke(new Scene(sceneName, roots), LoadSceneMode.Single);
         }
     }
