@@ -13,8 +13,12 @@ using BeastBreaker.Player;
 using BeastBreaker.Player.Ability;
 using BeastBreaker.Records;
 using BeastBreaker.Resources;
+using BeastBreaker.Shared;
+using Play;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -149,6 +153,57 @@ namespace Tests
             Assert.Equal(new[] { potion }, removed);
             EngineLoop.Frame();
             Assert.False(potion);
+        }
+
+        [Fact]
+        public void TestSetupRemovesItselfWhenTheSceneIsEnteredWithData()
+        {
+            EngineLoop.Reset();
+            TestSetup setup = null;
+            SceneManager.RegisterScene("BATTLE", () => setup = new GameObject("Setup").AddComponent<TestSetup>());
+            var old = new GameObject("Old");
+            SceneTransitioner.I.TransitionToScene(SceneTransitioner.SceneID.BATTLE, new SceneData(new ExpeditionData()));
+            Assert.True(old);
+
+            EngineLoop.Frame();
+            Assert.False(old);
+            Assert.True(setup.gameObject);
+            Assert.False(setup);
+        }
+
+        [Fact]
+        public void BattleSetupStartsTheFightFromItsSceneDataWithTheChargeBonusPastMax()
+        {
+            EngineLoop.Reset();
+            Host host = Game.Start(1, new BattleSpec { weapon = WeaponType.Bow, level = 4, didPlayerStartFight = true }, x => { });
+            FightManager.I.onFightStart += () => FightManager.I.avatar.charge.SetAmount(45);
+            host.Run(30);
+
+            Assert.IsType<BeastBreaker.Player.Weapons.BowViewController>(FightManager.I.avatar.weapon);
+            Assert.Equal(4, FightManager.I.beast.stats.level.amount);
+            Resource charge = FightManager.I.avatar.charge;
+            Assert.Equal((100, 50), (charge.amount, charge.max));
+            charge.Gain(5);
+            Assert.Equal(100, charge.amount);
+        }
+
+        [Fact]
+        public void CalmBeastFleesOnItsThirdTurnAndThePostGameGetsTheFightsStats()
+        {
+            EngineLoop.Reset();
+            Host host = Game.Start(1, new BattleSpec(), x => { });
+            host.Run(30);
+            FightManager.I.avatar.entity.health.SetMax(99);
+            // The player ends each turn at once; the avatar outlives three beast attacks.
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                EventSystem.Click(Host.FindButton("End Turn"));
+                return Game.postGameData != null;
+            }, 3000));
+
+            Assert.Equal(EndCondition.BEAST_FLEE, Game.postGameData.endCondition);
+            Assert.Equal(new[] { 2, 0, 0, 0 }, Game.postGameData.stats.Select(x => x.amount));
+            Assert.Equal(0.31f, Game.postGameData.stats[0].value, 3);
         }
     }
 }
