@@ -30,7 +30,7 @@ namespace Play
     /// </summary>
     public static class Game
     {
-        private static readonly string[] ContentOrder = { "ItemContent", "AvatarContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
+        private static readonly string[] ContentOrder = { "AvatarContent", "ItemContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
 
         /// <summary>What the post-game scene received: the BattleData of the fight that ended.</summary>
         public static BattleData postGameData { get; private set; }
@@ -41,6 +41,11 @@ namespace Play
             Debug.output = output;
             UnityEngine.Random.InitState(seed);
             postGameData = null;
+            // The game's static registries start empty, as a domain reload on entering play mode
+            // leaves them; EngineLoop.Reset drops the objects without their OnDisable.
+            BeastBreaker.Entity.allEntities.Clear();
+            BeastBreaker.Player.Avatar.allAvatars.Clear();
+            BeastBreaker.Projectile.allProjectiles.Clear();
             foreach (string name in ContentOrder)
             {
                 typeof(Game).Assembly.GetType("Play." + name)?.GetMethod("Build")?.Invoke(null, null);

@@ -14,18 +14,20 @@ namespace Play
     /// </summary>
     public static class AvatarContent
     {
-        public static readonly string[] triggers = { "Idle", "Run", "Crawl", "StopCrawl", "Die", "StopSide", "StopUp", "StopDown" };
+        private static readonly string[] Triggers = { "Idle", "Run", "Crawl", "StopCrawl", "Die", "StopSide", "StopUp", "StopDown" };
 
         public static ShakeDefinition shake;
+        /// <summary>The aim preview every projectile needs, the avatar's and spawned ones.</summary>
+        public static AimView aimView;
 
         public static void Build()
         {
             shake = Play.Build.Asset<ShakeDefinition>("Hit Shake");
             GameObject go = Play.Build.Prefab("Avatar");
             go.Add<Entity>(e => e.team = EntityTeam.PLAYERS);
-            go.Add<Projectile>(p => p.aimViewPrefab = AimViewPrefab());
+            go.Add<Projectile>(p => p.aimViewPrefab = aimView = AimViewPrefab());
             go.Add<Avatar>(a => a.damageShake = a.blockedShake = shake);
-            go.Add<PickupCollector>(c => c.pickupMask = 1 << (int)GameLayer.AvatarAttack);
+            go.Add<PickupCollector>(c => c.pickupMask = 1 << (int)ItemContent.PickupLayer);
             go.Add<Animator>().runtimeAnimatorController = Controller();
             GameObject root1 = Play.Build.Child(go, "Root1"), root2 = Play.Build.Child(root1, "Root2");
             GameObject aim = Play.Build.Child(root2, "AimBone");
@@ -51,7 +53,7 @@ namespace Play
         private static RuntimeAnimatorController Controller()
         {
             var controller = new RuntimeAnimatorController { name = "Avatar" };
-            foreach (string trigger in triggers)
+            foreach (string trigger in Triggers)
             {
                 AnimatorState state = controller.AddState(trigger, new AnimationClip { name = trigger, length = 0.3f, loop = trigger is "Idle" or "Run" or "Crawl" or "Die" });
                 state.next = "Idle";

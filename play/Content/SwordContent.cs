@@ -6,7 +6,7 @@ using BeastBreaker.Player.Ability.Conditions;
 using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
 using UnityEngine;
-using static Play.WeaponBuild;
+using static Play.ItemContent;
 using CompareOp = BeastBreaker.Player.Ability.PlayerAbilityEffectCondition.CompareOp;
 
 namespace Play
@@ -31,7 +31,7 @@ namespace Play
             var bash = Ability<SwordShieldAbility>("Shield Bash", "Gain 2 block, run 3 steps: while you hold block, a hit spends 1 of it for 2 damage. A wall gives +1 action.", 0, run, Shot(null, 3, true));
             Do<GainBlockEffect>(On<AbilityStartEvent>(bash), g => g.amount = 2);
             impact = On<ProjectileImpactEvent>(bash);
-            Do<DamageEffect>(impact, d => d.baseDamage = 2, typeof(BlockAmountCondition)).gameObject.Add<BlockAmountCondition>(c => c.comparison = CompareOp.Greater);
+            Do<DamageEffect>(impact, d => d.baseDamage = 2).gameObject.Add<BlockAmountCondition>(c => c.comparison = CompareOp.Greater);
             Do<ConsumeBlockEffect>(impact);
             Do<GainActionsEffect>(impact, null, typeof(ImpactArenaCondition));
             Do<ShakeEffect>(impact, s => s.shake = AvatarContent.shake);
@@ -40,15 +40,15 @@ namespace Play
             var rush = Ability<SwordShieldAbility>("Blood Rush", "Lose 1 health (block does not stop it) for +2 strength during this run of 6 steps: 1 damage per hit.", 10, run, Shot(null, 6, true));
             GameObject start = On<AbilityStartEvent>(rush);
             Do<LoseHealthEffect>(start, l => l.ignoreBlock = true);
-            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = strength; a.value = 2; });
+            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = statusEffects["IncreaseStrength"]; a.value = 2; });
             Do<DamageEffect>(On<ProjectileImpactEvent>(rush));
-            Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = strength);
+            Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = statusEffects["IncreaseStrength"]);
 
             var execute = Ability<SwordShieldAbility>("Execute", "Heal 1, run 4 steps: a hit takes half the part's health; after 2 steps it also builds 2 stun.", 20, run, Shot(null, 4, true));
             Do<GainHealthEffect>(On<AbilityStartEvent>(execute));
             impact = On<ProjectileImpactEvent>(execute);
             Do<DamageByHealthPercentEffect>(impact);
-            Do<BuildupConditionEffect>(impact, b => { b.conditionType = BeastConditionType.Stun; b.buildupAmountFixed = 2; }, typeof(StepsTakenCondition))
+            Do<BuildupConditionEffect>(impact, b => { b.conditionType = BeastConditionType.Stun; b.buildupAmountFixed = 2; })
                 .gameObject.Add<StepsTakenCondition>(c => { c.comparison = CompareOp.GreaterOrEqual; c.threshold = 2; });
 
             equipment = new[] { Equipment(WeaponType.Sword, slash, bash, rush, execute) };
