@@ -88,6 +88,7 @@ namespace Play
                     BeastCore core = Part<BeastCore>(body, "Body", 0, 0, 3, true);
                     var shell = (RedirectEntity)Tile(body, "Shell", 0, -1, typeof(RedirectEntity));
                     shell.targetEntity = core.GetComponent<Entity>();
+                    // Reset tags a redirect under a bone, but finds no bone in an inactive prefab.
                     Editor(shell).tag = "BeastRedirect";
                     b.singleBulletSpawn = shell.transform;
                     Part<BeastScale>(body, "Scale A", -1, 0);
@@ -155,8 +156,8 @@ namespace Play
 
         /// <summary>
         /// A beast prefab named as its brain without "Brain", registered addressable, and its
-        /// identity (defense 2); parts adds the tiles and attacks under it.
-        /// Tiles a hex step apart are adjacent.
+        /// identity (defense 2); parts adds the tiles and attacks under it. Tiles a hex step apart
+        /// are adjacent.
         /// </summary>
         private static BeastIdentity Beast<T>(string element, RuntimeAnimatorController controller, Action<T> parts, int strength = 2) where T : BeastBrain
         {
