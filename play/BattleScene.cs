@@ -143,12 +143,12 @@ namespace Play
                 Root("TestSetup").Add<TestSetup>(s =>
                 {
                     s.avatarPrefab = new BeastBreaker.AssetManagement.AssetReferenceAvatar("Avatar");
-                    s.possibleBeasts = (Game.Content<BeastIdentity[]>("BeastContent", "identities") ?? new BeastIdentity[0]).Take(1).ToArray();
+                    s.possibleBeasts = BeastContent.identities.Take(1).ToArray();
                     s.strongVsConditions = new BeastConditionType[0];
                     s.weakVsConditions = new BeastConditionType[0];
-                    s.essencePrefab = Game.Content<Essence>("ItemContent", "testEssence");
-                    s.consumables = Game.Content<BeastBreaker.Data.ConsumableData[]>("ItemContent", "consumables");
-                    s.equipment = Game.Content<BeastBreaker.Data.Equipment.Equipment[]>("SwordContent", "equipment");
+                    s.essencePrefab = ItemContent.testEssence;
+                    s.consumables = ItemContent.consumables;
+                    s.equipment = SwordContent.equipment;
                     s.choiceViewController = choices;
                     s.swordViewController = sword;
                     s.bowViewController = bow;
@@ -158,7 +158,7 @@ namespace Play
                 });
             }
 
-            typeof(Game).Assembly.GetType("Play.EditorContent")?.GetMethod("Load")?.Invoke(null, new object[] { arena });
+            EditorContent.Load(arena);
             foreach (GameObject root in roots)
             {
                 root.SetActive(true);

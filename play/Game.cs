@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BeastBreaker.Data;
 using BeastBreaker.Data.Equipment;
 using BeastBreaker.Shared;
@@ -30,8 +29,6 @@ namespace Play
     /// </summary>
     public static class Game
     {
-        private static readonly string[] ContentOrder = { "AvatarContent", "ItemContent", "SwordContent", "BowContent", "DaggerContent", "HammerContent", "SpellbookContent", "BeastContent" };
-
         /// <summary>What the post-game scene received: the BattleData of the fight that ended.</summary>
         public static BattleData postGameData { get; private set; }
 
@@ -41,15 +38,15 @@ namespace Play
             Debug.output = output;
             UnityEngine.Random.InitState(seed);
             postGameData = null;
-            // The game's static registries start empty, as a domain reload on entering play mode
-            // leaves them; EngineLoop.Reset drops the objects without their OnDisable.
-            BeastBreaker.Entity.allEntities.Clear();
-            BeastBreaker.Player.Avatar.allAvatars.Clear();
-            BeastBreaker.Projectile.allProjectiles.Clear();
-            foreach (string name in ContentOrder)
-            {
-                typeof(Game).Assembly.GetType("Play." + name)?.GetMethod("Build")?.Invoke(null, null);
-            }
+            // The avatar's aim view goes first: the weapons' projectiles use it.
+            AvatarContent.Build();
+            ItemContent.Build();
+            SwordContent.Build();
+            BowContent.Build();
+            DaggerContent.Build();
+            HammerContent.Build();
+            SpellbookContent.Build();
+            BeastContent.Build();
             SceneManager.RegisterScene(SceneTransitioner.SceneID.BATTLE.ToString(), () => BattleScene.Load(true));
             SceneManager.RegisterScene(SceneTransitioner.SceneID.POST_GAME.ToString(), () => new GameObject("PostGame").AddComponent<PostGame>());
 
@@ -67,16 +64,6 @@ namespace Play
         }
 
         /// <summary>
-        /// A content field by class and name, or its default while that content is not built.
-        /// </summary>
-        public static T Content<T>(string className, string field)
-        {
-            FieldInfo info = typeof(Game).Assembly.GetType("Play." + className)?.GetField(field);
-            object value = info?.GetValue(null);
-            return value is T t ? t : default;
-        }
-
-        /// <summary>
         /// As the expedition does: the avatar's equipment and selected weapon in the global data,
         /// then the battle scene entered with the fight's tracking and expedition data.
         /// </summary>
@@ -85,13 +72,13 @@ namespace Play
             GlobalGameData.I.NewGame();
             AvatarEquipment equipment = GlobalGameData.I.avatarData.equipment;
             equipment.selectedWeapon = battle.weapon;
-            foreach (WeaponType weapon in Enum.GetValues(typeof(WeaponType)))
+            foreach (Equipment[] weaponEquipment in new[] { SwordContent.equipment, BowContent.equipment, DaggerContent.equipment, HammerContent.equipment, SpellbookContent.equipment })
             {
-                equipment.equipped.AddRange(Content<Equipment[]>(weapon + "Content", "equipment") ?? new Equipment[0]);
+                equipment.equipped.AddRange(weaponEquipment);
             }
-            BeastIdentity[] beasts = Content<BeastIdentity[]>("BeastContent", "identities");
+            BeastIdentity[] beasts = BeastContent.identities;
             BeastIdentity identity = battle.beast == null ? beasts[0] : beasts.First(b => string.Equals(b.displayName, battle.beast, StringComparison.OrdinalIgnoreCase));
-            ConsumableData[] consumables = Content<ConsumableData[]>("ItemContent", "consumables") ?? new ConsumableData[0];
+            ConsumableData[] consumables = ItemContent.consumables;
             var tracking = new TrackingData
             {
                 beastIdentity = identity,

@@ -117,7 +117,7 @@ namespace Play
             go.layer = (int)PickupLayer;
             go.Add<Entity>(e => e.team = EntityTeam.PLAYERS);
             go.Add<CircleCollider2D>(c => c.radius = 20f);
-            return go.Add<Projectile>(p => { p.aimViewPrefab = Game.Content<AimView>("AvatarContent", "aimView"); p.startSpeed = speed; p.startRadius = 20; p.postMovePause = 0.1f; });
+            return go.Add<Projectile>(p => { p.aimViewPrefab = AvatarContent.aimView; p.startSpeed = speed; p.startRadius = 20; p.postMovePause = 0.1f; });
         }
 
         public static PlayerAbilityProjectile Shot(Projectile prefab, int steps, bool bounce, AoeData aoe = null)
