@@ -365,6 +365,9 @@ namespace Play
         private static PlayerAbilityView AbilityView<TView>(GameObject panel, string name, float x) where TView : PlayerAbilityView
         {
             GameObject go = UI(panel, name, x, 0f, 160f, 100f);
+            // A canvas of its own (as for sorting), so the detail popup becomes the view's child
+            // and the pointer stays on the view while it moves onto the popup's links.
+            go.Add<Canvas>();
             GameObject costContainer = UI(go, "Cost", 60f, 40f, 40f, 20f);
             GameObject dark = UI(go, "Dark", 0f, 0f, 160f, 100f);
             var view = go.Add<TView>(v =>
@@ -397,16 +400,21 @@ namespace Play
 
         private static PlayerAbilityDetailView abilityDetailPopup;
 
-        /// <summary>
-        /// The hover popup of an ability: its name, descriptions with their links, and duration.
-        /// </summary>
         private static PlayerAbilityDetailView AbilityDetailPopup()
         {
-            if (abilityDetailPopup) return abilityDetailPopup;
-            GameObject go = Build.Prefab("AbilityDetail");
+            return abilityDetailPopup ? abilityDetailPopup : abilityDetailPopup = AbilityDetailPopup("AbilityDetail", AbilityDetailPopup("AbilityLinkDetail", null));
+        }
+
+        /// <summary>
+        /// The hover popup of an ability: its name, descriptions with their links, and duration;
+        /// a link opens linkPopup (or a copy of this popup itself when null).
+        /// </summary>
+        private static PlayerAbilityDetailView AbilityDetailPopup(string name, PlayerAbilityDetailView linkPopup)
+        {
+            GameObject go = Build.Prefab(name);
             go.Add<RectTransform>().sizeDelta = new Vector2(300f, 200f);
             go.Add<HoverPopup>();
-            abilityDetailPopup = go.Add<PlayerAbilityDetailView>(v =>
+            return go.Add<PlayerAbilityDetailView>(v =>
             {
                 v.title = Text(go, "AbilityTitle", 0f, 80f);
                 v.titleBG = UI(go, "TitleBG", 0f, 80f, 300f, 30f).Add<Image>();
@@ -417,16 +425,15 @@ namespace Play
                 v.impactDescription = HoverText(v.movementContainer, "AbilityImpact");
                 v.hoverAttachPointRight = Build.Child(go, "AttachRight", 150f, 0f).transform;
                 v.hoverAttachPointTop = Build.Child(go, "AttachTop", 0f, 100f).transform;
+                v.abilityPopupPrefab = linkPopup ?? v;
             });
-            abilityDetailPopup.abilityPopupPrefab = abilityDetailPopup;
-            return abilityDetailPopup;
         }
 
         private static HoverText HoverText(GameObject parent, string name)
         {
             TMP_Text text = Text(parent, name, 0f, 0f);
             text.raycastTarget = true;
-            return text.gameObject.Add<HoverText>();
+            return text.gameObject.Add<HoverText>(h => h.textField = (TextMeshProUGUI)text);
         }
 
         private static ChoiceViewController ChoiceScreen(GameObject canvas)

@@ -66,6 +66,8 @@ namespace Play
                 case "hover":
                     GameObject target = FindObject(rest);
                     if (target == null) return this.Fail($"no object '{rest}'");
+                    // The pointer rests on a UI element's centre (canvas units are screen pixels).
+                    if (target.transform is RectTransform) Input.SetMousePosition(target.transform.position);
                     EventSystem.Hover(target);
                     frames = 1;
                     break;

@@ -38,6 +38,7 @@ namespace Play
             Do<FreezeFrameEffect>(impact);
 
             var rush = Ability<SwordShieldAbility>("Blood Rush", "Lose 1 health (block does not stop it) for +2 strength during this run of 6 steps: 1 damage per hit.", 10, run, Shot(null, 6, true));
+            rush.abilityData.impactDescription = "+2 |S:Strength| per hit";
             GameObject start = On<AbilityStartEvent>(rush);
             Do<LoseHealthEffect>(start, l => l.ignoreBlock = true);
             Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = statusEffects["IncreaseStrength"]; a.value = 2; });
@@ -45,6 +46,7 @@ namespace Play
             Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = statusEffects["IncreaseStrength"]);
 
             var execute = Ability<SwordShieldAbility>("Execute", "Heal 1, run 4 steps: a hit takes half the part's health; after 2 steps it also builds 2 stun.", 20, run, Shot(null, 4, true));
+            execute.abilityData.impactDescription = "Hits as a |P:Slash| does";
             Do<GainHealthEffect>(On<AbilityStartEvent>(execute));
             impact = On<ProjectileImpactEvent>(execute);
             Do<DamageByHealthPercentEffect>(impact);
