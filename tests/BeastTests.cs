@@ -14,9 +14,8 @@ using Avatar = BeastBreaker.Player.Avatar;
 
 namespace Tests
 {
-    public class BeastTests : System.IDisposable
+    public class BeastTests
     {
-        public void Dispose() { System.IO.File.WriteAllLines("/tmp/bt/" + System.Guid.NewGuid().ToString("N").Substring(0,6) + ".log", this.log); }
         private const string PlayerTurn = "Phase: Resolve Avatar Turn";
         private readonly List<string> log = new List<string>();
         private Host host;
