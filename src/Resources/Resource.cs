@@ -74,7 +74,7 @@ namespace BeastBreaker.Resources
 
         public void FillToMax()
         {
-            if (this.max >= 0) this.Change(this.max, this.max);
+            if (this.max >= 0 && this.amount < this.max) this.Change(this.max, this.max);
         }
 
         /// <summary>
