@@ -90,6 +90,7 @@ namespace Play
                     return true;
                 case "menu":
                     if (!RunContextMenu(rest)) return this.Fail($"no menu item '{rest}'");
+                    this.output($"  ran {rest}");
                     break;
                 default:
                     return this.Fail($"unknown command '{words[0]}'");
