@@ -26,14 +26,15 @@ namespace Play
 {
     /// <summary>
     /// The battle scene as the game's files expect it: managers, arena, camera, the fight UI with
-    /// its five weapon panels, the choice screen and the debug tools. Objects are built inactive
-    /// and wired first, then switched on together, as a loaded scene wakes up.
+    /// its five weapon panels, the choice screen, the debug tools, BattleSetup (the fight of the
+    /// scene data) and TestSetup (the test screen, until scene data arrives). Objects are built
+    /// inactive and wired first, then switched on together, as a loaded scene wakes up.
     /// </summary>
     public static class BattleScene
     {
         private static readonly List<GameObject> roots = new List<GameObject>();
 
-        public static void Load(bool throughBattleSetup)
+        public static void Load()
         {
             roots.Clear();
             var gameManager = Root("GameManager").Add<GameManager>();
@@ -74,7 +75,7 @@ namespace Play
             RectTransform canvasTransform = Rect(canvas, 960f, 540f, 1920f, 1080f);
             canvas.Add<Canvas>();
             GameObject fightViewObject = UI(canvas, "FightView", 0f, 0f, 1920f, 1080f);
-            var fightView = fightViewObject.Add<FightView>(v => v.playfield = Rect(UI(fightViewObject, "Playfield", 0f, 0f, 1300f, 800f)));
+            var fightView = fightViewObject.Add<FightView>(v => v.playfield = Rect(UI(fightViewObject, "Playfield", 0f, 0f, 1000f, 800f)));
 
             var conditionViews = UI(canvas, "BeastConditions", -860f, 300f, 200f, 300f);
             float conditionY = 0f;
@@ -120,43 +121,38 @@ namespace Play
 
             Root("DebugTools").Add<BattleDebugTools>().Set("viewControllerPrefab", DebugPanel());
 
-            if (throughBattleSetup)
+            Root("BattleSetup").Add<BattleSetup>(s =>
             {
-                Root("BattleSetup").Add<BattleSetup>(s =>
-                {
-                    s.avatarPrefab = new BeastBreaker.AssetManagement.AssetReferenceAvatar("Avatar");
-                    s.swordViewController = sword;
-                    s.bowViewController = bow;
-                    s.daggerViewController = dagger;
-                    s.hammerViewController = hammer;
-                    s.spellbookViewController = spellbook;
-                    s.explosiveEssence = Essence("Explosive");
-                    s.explosiveStrongEssence = Essence("ExplosiveStrong");
-                    s.acidEssence = Essence("Acid");
-                    s.acidStrongEssence = Essence("AcidStrong");
-                    s.poisonEssence = Essence("Poison");
-                    s.poisonStrongEssence = Essence("PoisonStrong");
-                });
-            }
-            else
+                s.avatarPrefab = new BeastBreaker.AssetManagement.AssetReferenceAvatar("Avatar");
+                s.swordViewController = sword;
+                s.bowViewController = bow;
+                s.daggerViewController = dagger;
+                s.hammerViewController = hammer;
+                s.spellbookViewController = spellbook;
+                s.explosiveEssence = Essence("Explosive");
+                s.explosiveStrongEssence = Essence("ExplosiveStrong");
+                s.acidEssence = Essence("Acid");
+                s.acidStrongEssence = Essence("AcidStrong");
+                s.poisonEssence = Essence("Poison");
+                s.poisonStrongEssence = Essence("PoisonStrong");
+            });
+
+            Root("TestSetup").Add<TestSetup>(s =>
             {
-                Root("TestSetup").Add<TestSetup>(s =>
-                {
-                    s.avatarPrefab = new BeastBreaker.AssetManagement.AssetReferenceAvatar("Avatar");
-                    s.possibleBeasts = BeastContent.identities.Take(1).ToArray();
-                    s.strongVsConditions = new BeastConditionType[0];
-                    s.weakVsConditions = new BeastConditionType[0];
-                    s.essencePrefab = ItemContent.testEssence;
-                    s.consumables = ItemContent.consumables;
-                    s.equipment = SwordContent.equipment;
-                    s.choiceViewController = choices;
-                    s.swordViewController = sword;
-                    s.bowViewController = bow;
-                    s.daggerViewController = dagger;
-                    s.hammerViewController = hammer;
-                    s.spellbookViewController = spellbook;
-                });
-            }
+                s.avatarPrefab = new BeastBreaker.AssetManagement.AssetReferenceAvatar("Avatar");
+                s.possibleBeasts = BeastContent.identities.Take(1).ToArray();
+                s.strongVsConditions = new BeastConditionType[0];
+                s.weakVsConditions = new BeastConditionType[0];
+                s.essencePrefab = ItemContent.testEssence;
+                s.consumables = ItemContent.consumables;
+                s.equipment = SwordContent.equipment;
+                s.choiceViewController = choices;
+                s.swordViewController = sword;
+                s.bowViewController = bow;
+                s.daggerViewController = dagger;
+                s.hammerViewController = hammer;
+                s.spellbookViewController = spellbook;
+            });
 
             EditorContent.Load(arena);
             foreach (GameObject root in roots)
@@ -462,6 +458,7 @@ namespace Play
         {
             GameObject panel = Build.Prefab("DebugToolPanel");
             Rect(panel, 0f, 0f, 400f, 600f);
+            panel.Add<Canvas>();
             GameObject valuePopup = UI(panel, "ValuePopup", 300f, 0f, 200f, 100f);
             GameObject input = UI(valuePopup, "ValueInput", 0f, 20f, 160f, 30f);
             input.Add<Image>();

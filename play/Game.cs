@@ -21,6 +21,7 @@ namespace Play
         public string[] consumables = new string[0];
         public bool didPlayerStartFight;
         public int level = 7;
+        public BeastBreaker.Beasts.BeastModifier[] modifiers = new BeastBreaker.Beasts.BeastModifier[0];
     }
 
     /// <summary>
@@ -47,13 +48,13 @@ namespace Play
             HammerContent.Build();
             SpellbookContent.Build();
             BeastContent.Build();
-            SceneManager.RegisterScene(SceneTransitioner.SceneID.BATTLE.ToString(), () => BattleScene.Load(true));
+            SceneManager.RegisterScene(SceneTransitioner.SceneID.BATTLE.ToString(), () => BattleScene.Load());
             SceneManager.RegisterScene(SceneTransitioner.SceneID.POST_GAME.ToString(), () => new GameObject("PostGame").AddComponent<PostGame>());
 
             var host = new Host(output);
             if (battle == null)
             {
-                BattleScene.Load(false);
+                BattleScene.Load();
             }
             else
             {
@@ -82,7 +83,7 @@ namespace Play
             var tracking = new TrackingData
             {
                 beastIdentity = identity,
-                beastStats = new BeastBreaker.Beasts.BeastStats(identity, battle.level),
+                beastStats = new BeastBreaker.Beasts.BeastStats(identity, battle.level) { modifiers = battle.modifiers.ToList() },
                 stats = new BeastBreaker.Shared.StatTracking.StatData[0],
                 essenceType = battle.essence,
                 essenceStrength = battle.essenceStrength,

@@ -43,7 +43,7 @@ namespace Play
                     if (!GUI.ClickButton(rest)) return this.Fail($"no button '{rest}' on screen");
                     break;
                 case "button":
-                    Button button = FindButton(rest);
+                    Selectable button = (Selectable)FindButton(rest) ?? Object.FindObjectsOfType<TMP_InputField>().FirstOrDefault(f => f.name == rest);
                     if (button == null || !EventSystem.Click(button)) return this.Fail($"no button '{rest}' to click");
                     break;
                 case "key":

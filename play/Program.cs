@@ -1,5 +1,8 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using BeastBreaker.Beasts;
+using BeastBreaker.Beasts.Conditions;
 using BeastBreaker.Data;
 
 namespace Play
@@ -30,7 +33,7 @@ namespace Play
                         }
                         break;
                     default:
-                        Console.Error.WriteLine($"unknown option {args[i]}; use --seed N and --battle beast=NAME weapon=Sword essence=Acid strength=1 consumables=A,B started=true level=7");
+                        Console.Error.WriteLine($"unknown option {args[i]}; use --seed N and --battle beast=NAME weapon=Sword essence=Acid strength=1 consumables=A,B started=true level=7 modifiers=RequiredToGain:Stun,ResistToGain:Weak");
                         return 2;
                 }
             }
@@ -56,6 +59,13 @@ namespace Play
                 case "consumables": battle.consumables = value.Split(',', StringSplitOptions.RemoveEmptyEntries); break;
                 case "started": battle.didPlayerStartFight = bool.Parse(value); break;
                 case "level": battle.level = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case "modifiers":
+                    battle.modifiers = value.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split(':')).Select(x => new BeastModifier
+                    {
+                        type = Enum.Parse<BeastModifier.Type>(x[0], true),
+                        conditionType = Enum.Parse<BeastConditionType>(x[1], true),
+                    }).ToArray();
+                    break;
                 default: throw new ArgumentException($"unknown battle option {key}");
             }
         }

@@ -131,11 +131,14 @@ namespace BeastBreaker
                     await this.EndPlayerTurn();
 
                     // Checked between phases so a fight decided on the player turn skips the
-                    // beast's resolve animation.
+                    // beast's resolve animation, and a death in the resolve skips the flee.
                     if (isFightOver)
                         break;
 
                     await this.PlayBeastResolveAnimations();
+                    if (isFightOver)
+                        break;
+
                     await this.EndBeastTurn();
 
                     // A flee raised by EndBeastTurn ends the fight before EndRound and before the

@@ -3,6 +3,7 @@ using System.Linq;
 using BeastBreaker;
 using BeastBreaker.Battle;
 using BeastBreaker.Beasts;
+using BeastBreaker.Beasts.Conditions;
 using BeastBreaker.Player.Weapons;
 using Play;
 using UnityEngine;
@@ -55,12 +56,17 @@ namespace Tests
         }
 
         [Fact]
-        public void BattleSetupTakesWeaponEssenceAndStartBonus()
+        public void BattleSetupTakesWeaponEssenceModifiersAndStartBonus()
         {
-            Host host = Game.Start(1, new BattleSpec { weapon = BeastBreaker.Data.WeaponType.Bow, essence = BeastBreaker.Data.EssenceType.Acid, essenceStrength = 2, didPlayerStartFight = true }, this.log.Add);
+            var modifiers = new[] { new BeastModifier { type = BeastModifier.Type.RequiredToGain, conditionType = BeastConditionType.Stun } };
+            Host host = Game.Start(1, new BattleSpec { weapon = BeastBreaker.Data.WeaponType.Bow, essence = BeastBreaker.Data.EssenceType.Acid, essenceStrength = 2, didPlayerStartFight = true, modifiers = modifiers }, this.log.Add);
             this.WaitForPlayerTurn(1);
 
             var avatar = FightManager.I.avatar;
+            // The scene holds both setups; the scene data removes the test screen.
+            Assert.False(Object.FindObjectOfType<TestSetup>());
+            // Level 7 raised by 1.3 for the RequiredToGain modifier; the others stay at the level.
+            Assert.Equal((9, 7), (FightManager.I.beast.GetConditionBuildup(BeastConditionType.Stun).max, FightManager.I.beast.GetConditionBuildup(BeastConditionType.Weak).max));
             Assert.IsType<BowViewController>(avatar.weapon);
             Assert.StartsWith("AcidStrong", avatar.essence.name);
             // 20% of the max charge, let past the max.
@@ -88,18 +94,15 @@ namespace Tests
             switch (end)
             {
                 case EndCondition.BEAST_FLEE:
-                    // A calm beast at aggro 3 flees after three of its turns; the avatar lives
-                    // through their attacks.
-                    FightManager.I.avatar.entity.health.SetAmount(10);
+                case EndCondition.PLAYER_DIED:
+                    // A calm beast at aggro 3 flees after three of its turns, unless its third bite
+                    // kills the avatar at its starting 3 health.
+                    if (end == EndCondition.BEAST_FLEE) FightManager.I.avatar.entity.health.SetAmount(10);
                     for (int turn = 1; turn <= 3; turn++)
                     {
                         host.Command("key T");
                         if (turn < 3) this.WaitForPlayerTurn(turn + 1);
                     }
-                    break;
-                case EndCondition.PLAYER_DIED:
-                    host.Command("menu Avatar(Clone) Die");
-                    host.Command("key T");
                     break;
                 case EndCondition.BEAST_DIED:
                     host.Command("menu Body Die");
@@ -153,6 +156,8 @@ namespace Tests
             Assert.Equal(2, avatar.actions.amount);
             Assert.Equal(2, avatar.ammo.amount);
             Assert.Contains(this.log, l => l.EndsWith("] +1 Action!"));
+            // The run's squash and stretch has settled back.
+            Assert.True((avatar.GetComponent<BeastBreaker.Player.AvatarView>().root1.localScale - Vector3.one).magnitude < 0.01f);
         }
     }
 }
