@@ -457,7 +457,7 @@ namespace Play
         private static DebugToolViewController DebugPanel()
         {
             GameObject panel = Build.Prefab("DebugToolPanel");
-            Rect(panel, 0f, 0f, 400f, 600f);
+            Rect(panel, 960f, 540f, 1920f, 1080f);
             panel.Add<Canvas>();
             GameObject valuePopup = UI(panel, "ValuePopup", 300f, 0f, 200f, 100f);
             GameObject input = UI(valuePopup, "ValueInput", 0f, 20f, 160f, 30f);
