@@ -7,6 +7,7 @@ using BeastBreaker.Beasts.Brains;
 using BeastBreaker.Beasts.Conditions;
 using BeastBreaker.Beasts.Parts;
 using BeastBreaker.Beasts.Tiles;
+using BeastBreaker.Data;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -26,9 +27,9 @@ namespace Tests
         private int hurt => this.avatar.entity.health.max - this.avatar.entity.health.amount;
 
         /// <summary>The fight against the named beast through BattleSetup, at the player's first turn.</summary>
-        private T Fight<T>(string name) where T : BeastBrain
+        private T Fight<T>(string name, WeaponType weapon = WeaponType.Sword) where T : BeastBrain
         {
-            this.host = Game.Start(1, new BattleSpec { beast = name }, this.log.Add);
+            this.host = Game.Start(1, new BattleSpec { beast = name, weapon = weapon }, this.log.Add);
             this.EndTurn(false);
             this.beast = FightManager.I.beast;
             return (T)this.beast.brain;
@@ -53,9 +54,9 @@ namespace Tests
             EngineLoop.RunSeconds(1f);
         }
 
-        private void Shoot(float x, float y)
+        private void Shoot(float x, float y, string key = "Q")
         {
-            foreach (string command in new[] { "key Q", $"aim {x} {y}", "click" }) this.host.Command(command);
+            foreach (string command in new[] { "key " + key, $"aim {x} {y}", "click" }) this.host.Command(command);
         }
 
         [Fact]
@@ -72,11 +73,17 @@ namespace Tests
         }
 
         [Fact]
-        public void BoarPlansFromTheAvatarsAreaAndSwipesTheSideItTurnedTo()
+        public void BoarTelegraphsOnlyItsPlanWhichADistractCancelsAndSwipesTheSideItTurnedTo()
         {
             EngineLoop.Reset();
-            var boar = this.Fight<RiggedBoarBrain>("RiggedBoar");
+            var boar = this.Fight<RiggedBoarBrain>("RiggedBoar", WeaponType.Hammer);
             Assert.Equal("Impale Center", boar.plan);
+            Assert.Equal(new[] { "Impale" }, this.beast.GetAllAttacks().Where(a => a.isActive).Select(a => a.name));
+            this.Shoot(0f, 0f, "W");
+            BeastAttack impale = this.beast.GetAttack("Impale");
+            Assert.False(impale.meshGenerator.meshRenderer.enabled);
+            this.EndTurn();
+            Assert.Equal((0, true), (this.hurt, impale.meshGenerator.meshRenderer.enabled));
             this.avatar.transform.position = new Vector3(2000f, 0f);
             this.EndTurn();
             Assert.Equal(("Swipe Side", true, 0), (boar.plan, this.beast.animator.GetBool("Turned Around"), this.hurt));

@@ -262,7 +262,8 @@ namespace Play
 
         /// <summary>
         /// An attack zone: a box of w by h centred at (x, y), fired by the animator event of its
-        /// name, live while its attackers are.
+        /// name, live while its attackers are. It is inactive but in the clips that fire it, which
+        /// switch it on with the setup signal and off with the resolve.
         /// </summary>
         private static void Zone(string name, DamageZoneTarget target, float x, float y, float w, float h, params Component[] attackers)
         {
@@ -275,6 +276,13 @@ namespace Play
                 a.damageTarget = target;
                 a.attackingEntities = attackers.Select(e => e.GetComponent<Entity>()).ToList();
             }));
+            go.SetActive(false);
+            float hold = float.PositiveInfinity;
+            var telegraph = new AnimationCurve(new Keyframe(0f, 0f, hold, hold), new Keyframe(0.2f, 1f, hold, hold), new Keyframe(0.9f, 0f, hold, hold));
+            foreach (AnimatorState state in root.GetComponent<Animator>().runtimeAnimatorController.states.Where(s => s.clip.events.Any(e => e.functionName == Attack && e.stringParameter == name)))
+            {
+                state.clip.SetCurve(rig == root ? name : rig.name + "/" + name, typeof(GameObject), "m_IsActive", telegraph);
+            }
         }
 
         private static TriggerArea Area(string name, float x, float y, int sides = 4)

@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Animator and its assets: a controller (built in code by the host) of
 // states, each playing a clip, with transitions on triggers and bools and an exit to a next state
 // when a non-looping clip ends. Time advances by deltaTime x speed after Update; the clip events
-// it crosses are sent to the object's scripts, and StateMachineBehaviours on a state get their
-// callbacks. Poses are not computed.
+// it crosses are sent to the object's scripts, StateMachineBehaviours on a state get their
+// callbacks, and clips' curves of a child object's active state are applied. Other poses are not
+// computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,17 @@ namespace UnityEngine
         public float length = 1f;
         public bool loop;
         public AnimationEvent[] events = new AnimationEvent[0];
+        internal readonly Dictionary<string, AnimationCurve> activeCurves = new Dictionary<string, AnimationCurve>();
+
+        /// <summary>
+        /// Animates the active state (a GameObject's "m_IsActive") of the object at relativePath
+        /// below the animator: active where the curve is not 0. No other property is animated.
+        /// </summary>
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            if (type != typeof(GameObject) || propertyName != "m_IsActive") throw new NotSupportedException($"Only a GameObject's m_IsActive is animated, not {type.Name}.{propertyName}");
+            this.activeCurves[relativePath] = curve;
+        }
     }
 
     public struct AnimatorClipInfo
@@ -111,6 +123,7 @@ namespace UnityEngine
         private readonly HashSet<string> triggers = new HashSet<string>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<AnimatorState, StateMachineBehaviour[]> behaviours = new Dictionary<AnimatorState, StateMachineBehaviour[]>();
+        private readonly Dictionary<string, bool> defaults = new Dictionary<string, bool>();
         private AnimatorState state;
         private float time;
         private int jumps;
@@ -195,6 +208,11 @@ namespace UnityEngine
         {
             if (this.state != null) return true;
             if (this.controller == null || this.controller.states.Count == 0) return false;
+            this.defaults.Clear();
+            foreach (string path in this.controller.states.SelectMany(s => s.clip.activeCurves.Keys).Distinct())
+            {
+                this.defaults[path] = this.transform.Find(path).gameObject.activeSelf;
+            }
             this.Enter(this.controller.states[0]);
             return true;
         }
@@ -239,9 +257,26 @@ namespace UnityEngine
             float from = this.time;
             this.time += Time.deltaTime * this.speed * playing.speed;
             this.SendEvents(from, this.time);
+            this.WritePose();
             if (this.state != playing) return;
             foreach (StateMachineBehaviour behaviour in this.Behaviours(playing)) behaviour.OnStateUpdate(this, this.Info(), 0);
             if (this.state == playing && !playing.clip.loop && playing.next != null && this.Info().normalizedTime >= 1f) this.Go(playing.next);
+        }
+
+        /// <summary>
+        /// Sets each object a clip of the controller animates active as the playing clip's curve
+        /// says at the current time, or, where this clip has no curve for it, as it was when the
+        /// animator first played (Unity's Write Defaults).
+        /// </summary>
+        private void WritePose()
+        {
+            AnimationClip clip = this.state.clip;
+            float at = clip.loop && clip.length > 0f ? this.time % clip.length : this.time;
+            foreach (var (path, active) in this.defaults)
+            {
+                bool value = clip.activeCurves.TryGetValue(path, out AnimationCurve curve) ? curve.Evaluate(at) != 0f : active;
+                this.transform.Find(path).gameObject.SetActive(value);
+            }
         }
 
         private void Go(string stateName)

@@ -68,6 +68,17 @@ namespace UnityEngine
             return this.children[index];
         }
 
+        /// <summary>The descendant at a path of names ("child/grandchild"), or null.</summary>
+        public Transform Find(string n)
+        {
+            Transform found = this;
+            foreach (string part in n.Split('/'))
+            {
+                found = found?.children.Find(c => c.name == part);
+            }
+            return found;
+        }
+
         public void SetParent(Transform parent)
         {
             this.SetParent(parent, true);
