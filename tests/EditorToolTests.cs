@@ -7,7 +7,6 @@ using BeastBreaker.Beasts.ScalePattern;
 using BeastBreaker.Beasts.Tiles;
 using BeastBreaker.DamageZones;
 using BeastBreaker.Player;
-using BeastBreaker.Pickups;
 using BeastBreaker.Rendering;
 using BeastBreaker.UI;
 using Play;
@@ -205,8 +204,7 @@ namespace Tests
         {
             EngineLoop.Reset();
             Host host = Start();
-            var avatar = new GameObject("Avatar").AddComponent<PickupCollector>().gameObject.AddComponent<Avatar>();
-            avatar.damageShake = ScriptableObject.CreateInstance<ShakeDefinition>();
+            var avatar = Object.Instantiate(Build.Prefabs<Avatar>().Single());
             avatar.JoinFight();
             var source = new GameObject("Mouth").AddComponent<Entity>();
             GameObject zone = new GameObject("Zone");
@@ -229,6 +227,7 @@ namespace Tests
             Assert.Equal(1, avatar.entity.health.amount);
             Assert.Equal(1, avatar.actions.amount);
             Assert.False(zone.activeSelf);
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception: "));
         }
 
         /// <summary>

@@ -84,10 +84,10 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(EndCondition.BEAST_FLEE, "RampageAlert")]
-        [InlineData(EndCondition.PLAYER_DIED, "DiedAlert")]
-        [InlineData(EndCondition.BEAST_DIED, "DefeatedAlert")]
-        public void FightEndsWithItsAlertAndHandsOnTheBattleData(EndCondition end, string alert)
+        [InlineData(EndCondition.BEAST_FLEE, "RampageAlert", "2, 0, 0, 0", 0.31f)]
+        [InlineData(EndCondition.PLAYER_DIED, "DiedAlert", "2, 0, 0, 0", 0.31f)]
+        [InlineData(EndCondition.BEAST_DIED, "DefeatedAlert", "0, 1, 0, 0", 0.32f)]
+        public void FightEndsWithItsAlertAndHandsOnTheBattleData(EndCondition end, string alert, string stats, float turnsBonus)
         {
             Host host = this.StartSwordFight();
             TextAlertView alertView = Object.FindObjectOfType<FightOverView>().GetComponentsInChildren<TextAlertView>(true).Single(a => a.name == alert);
@@ -112,8 +112,10 @@ namespace Tests
             host.Command("wait 300");
 
             Assert.Equal(end, Game.postGameData.endCondition);
-            Assert.NotEmpty(Game.postGameData.stats);
-            Assert.Contains(this.log, l => l.StartsWith("Post-game: " + end));
+            // Turns played, cores destroyed, conditions triggered, pickups collected; the fewer
+            // the turns, the larger their bonus.
+            Assert.Contains(this.log, l => l == $"Post-game: {end}, stats {stats}");
+            Assert.Equal(turnsBonus, Game.postGameData.stats[0].value, 3);
             Assert.Contains(this.log, l => l.StartsWith($"  [{alert}Text] "));
         }
 

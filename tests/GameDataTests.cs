@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BeastBreaker;
 using BeastBreaker.Battle;
 using BeastBreaker.Battle.Consumables;
@@ -17,7 +16,6 @@ using BeastBreaker.Shared;
 using Play;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -25,40 +23,6 @@ namespace Tests
 {
     public class GameDataTests
     {
-        private static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-        }
-
-        [Fact]
-        public void FightOverShowsTheAlertOfEachEnd()
-        {
-            EngineLoop.Reset();
-            var view = new GameObject("FightOver").AddComponent<FightOverView>();
-            GameObject[] alerts = new[] { "diedAlertView", "rampageAlertView", "beastDefeated" }.Select(field =>
-            {
-                var go = new GameObject(field);
-                go.SetActive(false);
-                var alert = go.AddComponent<TextAlertView>();
-                alert.textField = go.AddComponent<TextMeshProUGUI>();
-                alert.sizeCurve = alert.alphaCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
-                SetField(view, field, alert);
-                return go;
-            }).ToArray();
-            Assert.Equal(0f, view.GetComponent<CanvasGroup>().alpha);
-
-            EndCondition[] ends = { EndCondition.PLAYER_DIED, EndCondition.BEAST_FLEE, EndCondition.BEAST_DIED };
-            for (int i = 0; i < ends.Length; i++)
-            {
-                view.Show(ends[i]);
-                Assert.Equal(new[] { i }, Enumerable.Range(0, 3).Where(a => alerts[a].activeSelf));
-                EngineLoop.RunSeconds(0.5f);
-                Assert.False(alerts[i].activeSelf);
-            }
-            Assert.Equal(1f, view.GetComponent<CanvasGroup>().alpha);
-            Assert.True(view.GetComponent<CanvasGroup>().blocksRaycasts);
-        }
-
         [Fact]
         public void ResourceViewFollowsOnlyItsCurrentResource()
         {
@@ -135,8 +99,9 @@ namespace Tests
             var avatar = new GameObject("Avatar").AddComponent<Avatar>();
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            var prefab = new GameObject("Potion").AddComponent<Consumable>();
-            prefab.transform.SetParent(prefabs.transform);
+            var potionObject = new GameObject("Potion");
+            potionObject.transform.SetParent(prefabs.transform);
+            var prefab = potionObject.AddComponent<Consumable>();
             prefab.data = ScriptableObject.CreateInstance<ConsumableData>();
             prefab.data.uses = 2;
             prefab.ability = new GameObject("Drink").AddComponent<ConsumableAbility>();
@@ -185,25 +150,6 @@ namespace Tests
             Assert.Equal((100, 50), (charge.amount, charge.max));
             charge.Gain(5);
             Assert.Equal(100, charge.amount);
-        }
-
-        [Fact]
-        public void CalmBeastFleesOnItsThirdTurnAndThePostGameGetsTheFightsStats()
-        {
-            EngineLoop.Reset();
-            Host host = Game.Start(1, new BattleSpec(), x => { });
-            host.Run(30);
-            FightManager.I.avatar.entity.health.SetMax(99);
-            // The player ends each turn at once; the avatar outlives three beast attacks.
-            Assert.True(EngineLoop.RunUntil(() =>
-            {
-                EventSystem.Click(Host.FindButton("End Turn"));
-                return Game.postGameData != null;
-            }, 3000));
-
-            Assert.Equal(EndCondition.BEAST_FLEE, Game.postGameData.endCondition);
-            Assert.Equal(new[] { 2, 0, 0, 0 }, Game.postGameData.stats.Select(x => x.amount));
-            Assert.Equal(0.31f, Game.postGameData.stats[0].value, 3);
         }
     }
 }
