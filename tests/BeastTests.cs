@@ -215,13 +215,15 @@ namespace Tests
         }
 
         [Fact]
-        public void TheShellPassesItsDamageToTheCore()
+        public void TheShellPassesItsDamageToTheCoreAndAShallowHitGrindsAlongIt()
         {
             EngineLoop.Reset();
             this.Fight<GunTurtleBrain>("GunTurtle");
-            this.Shoot(0f, 0f);
+            this.Shoot(110f, -300f);
             Assert.True(this.beast.vitals[0].health.amount < this.beast.vitals[0].health.max);
             Assert.Equal("BeastRedirect", this.Part<RedirectEntity>("Shell").tag);
+            // The shallow slash grinds along the shell and, keeping its move, strikes Scale B.
+            Assert.Equal(new[] { (true, "Shell"), (false, "Scale B") }, this.avatar.projectile.movePath.impacts.Select(i => (i.isGrind, i.hitEntities[0].name)));
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace Tests
 {
     /// <summary>
     /// The dagger, hammer and spellbook turns and the items, in fights against the RiggedFrog: a
-    /// core with scales A, B (facing the avatar) and C.
+    /// core with scales A, B (facing the avatar) and C, which drop shards when they break.
     /// </summary>
     public class ItemWeaponTests
     {
@@ -26,9 +26,9 @@ namespace Tests
         private Host host;
 
         /// <summary>A fight at the player's first turn.</summary>
-        private WeaponViewController Fight(WeaponType weapon, EssenceType essence = EssenceType.None, params string[] consumables)
+        private WeaponViewController Fight(WeaponType weapon, EssenceType essence = EssenceType.None, int strength = 1, params string[] consumables)
         {
-            this.host = Game.Start(1, new BattleSpec { beast = "RiggedFrog", weapon = weapon, essence = essence, consumables = consumables }, this.log.Add);
+            this.host = Game.Start(1, new BattleSpec { beast = "RiggedFrog", weapon = weapon, essence = essence, essenceStrength = strength, consumables = consumables }, this.log.Add);
             this.host.Command("wait 200");
             return FightManager.I.avatar.weapon;
         }
@@ -112,16 +112,22 @@ namespace Tests
             Assert.True(Part(" Scale B").isAlive);
         }
 
-        [Fact]
-        public void PoisonEssenceKeepsTheBrokenScaleFromRegrowingOnce()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void PoisonEssenceKeepsTheBrokenScaleFromRegrowingForATurnOrTwo(int strength)
         {
             EngineLoop.Reset();
-            this.Fight(WeaponType.Dagger, EssenceType.Poison);
+            this.Fight(WeaponType.Dagger, EssenceType.Poison, strength);
+            FightManager.I.avatar.entity.health.SetAmount(10);
             this.Fire("Q");
             var scale = Part(" Scale B").GetComponent<BeastScale>();
             Assert.IsType<PoisonEssenceEffect>(scale.essenceEffect);
-            this.host.Command("key T");
-            this.host.Command("wait 200");
+            for (int turn = 0; turn < strength; turn++)
+            {
+                this.host.Command("key T");
+                this.host.Command("wait 200");
+            }
             Assert.False(scale.entity.isAlive);
             Assert.Null(scale.essenceEffect);
         }
@@ -130,7 +136,7 @@ namespace Tests
         public void ConsumableIsRemovedWhenItsLastUseIsSpent()
         {
             EngineLoop.Reset();
-            this.Fight(WeaponType.Dagger, EssenceType.None, "Lure");
+            this.Fight(WeaponType.Dagger, EssenceType.None, 1, "Lure");
             Assert.Single(FightManager.I.avatar.GetComponentsInChildren<Consumable>());
             this.host.Command("button ConsumableSlot(Clone)");
             Assert.Equal(5, (int)FightManager.I.flee);
@@ -162,7 +168,8 @@ namespace Tests
             var core = Part("").GetComponent<BeastBreakable>();
             core.AddTileModifier(Object.Instantiate(ItemContent.cracked));
             core.entity.Damage(1, null);
-            Assert.Equal(1, core.entity.health.amount);
+            // The orb passed through the scale and struck the core for 1 before the cracked hit.
+            Assert.Equal(0, core.entity.health.amount);
         }
 
         [Fact]
@@ -172,7 +179,6 @@ namespace Tests
             this.Fight(WeaponType.Dagger);
             Entity scale = Part(" Scale B");
             Vector2 at = scale.transform.position;
-            ItemContent.DropShards(scale.gameObject);
             this.Fire("E", at.x, at.y);
             Assert.True(Object.FindObjectsOfType<ShardPickup>().Length >= 2);
             this.Fire(null, at.x, at.y);

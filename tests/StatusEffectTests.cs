@@ -12,9 +12,9 @@ using Avatar = BeastBreaker.Player.Avatar;
 namespace Tests
 {
     /// <summary>
-    /// The player status effects, added with the debug tool as the game does, in sword fights
-    /// against the first beast (three scales in front of the core "Body", Scale B facing the
-    /// avatar) or the MiniBeast, whose Nip comes from its Tail core.
+    /// The player status effects, added with the debug tool as the game does, in fights against
+    /// the first beast (three scales in front of the core "Body", Scale B facing the avatar), whose
+    /// Bite comes from the Body.
     /// </summary>
     public class StatusEffectTests
     {
@@ -70,13 +70,12 @@ namespace Tests
         public void ProtectionRemovesANewNegativeEffectForAStack()
         {
             EngineLoop.Reset();
-            this.Fight();
-            ItemContent.statusEffects["Hardened"].effectType = StatusEffect.EffectType.Negative;
+            this.Fight(new BattleSpec { weapon = WeaponType.Hammer });
             ((ProtectionStatus)ItemContent.statusEffects["Protection"]).preventChance = 1f;
             this.Add("Protection", 2);
-            this.Add("Hardened", 1);
+            this.Run("key R", "aim -2000 -700", "click");
             this.Add("Vigor", 1);
-            Assert.Null(Status<HardenedStatus>());
+            Assert.Null(Status<IncreaseHasteStatus>());
             Assert.NotNull(Status<VigorStatus>());
             Assert.Equal(1, Status<ProtectionStatus>().value.amount);
             Assert.Equal(2, Object.FindObjectsOfType<StatusEffectView>().Length);
@@ -101,9 +100,7 @@ namespace Tests
         public void InvulnerableAvatarStrikesTheAttackerBackAndRipostesWithAnExtraAction()
         {
             EngineLoop.Reset();
-            this.Fight(new BattleSpec { beast = "MiniBeast", weapon = WeaponType.Sword });
-            Entity tail = Part("Tail");
-            tail.health.SetAmount(3);
+            this.Fight();
             this.Add("Invulnerable", 1);
             this.Add("Retaliate", 2);
             this.Add("Riposte", 1);
@@ -112,7 +109,7 @@ namespace Tests
 
             Assert.Equal(avatar.entity.health.max, avatar.entity.health.amount);
             Assert.NotNull(Status<InvulnerableStatus>());
-            Assert.Equal(1, tail.health.amount);
+            Assert.Equal(1, Part("Body").health.amount);
             Assert.Contains("  [Stamp RETALIATED] RETALIATED", this.log);
             Assert.Null(Status<RetaliateStatus>());
             Assert.Equal(avatar.actions.max + 1, avatar.actions.amount);
@@ -158,7 +155,8 @@ namespace Tests
             Entity scale = Part("Body Scale B");
             scale.health.SetAmount(3);
             this.Run("key Q", "aim 0 0", "click");
-            Assert.Equal(1, scale.health.amount);
+            // 1 from the slash, 1 from Vigor and 1 from the Explosive essence's blast.
+            Assert.Equal(0, scale.health.amount);
             Assert.Null(Status<VigorStatus>());
         }
     }

@@ -108,12 +108,14 @@ namespace Tests
             Avatar rusher = avatar;
             Entity body = Part("Body");
             rusher.entity.block.SetAmount(2);
+            rusher.AddStatusEffect(ItemContent.statusEffects["IncreaseStrength"], 1);
+            body.health.SetAmount(5);
             Use(host, "E", "0 0");
             Assert.Equal(2, rusher.entity.health.amount);
             Assert.Equal(2, rusher.entity.block.amount);
-            Assert.Equal(0, body.health.amount);
-            Assert.Equal(0, rusher.strength.value);
-            Assert.Null(rusher.GetStatusEffectOfType(typeof(IncreaseStrengthStatus), false));
+            Assert.Equal(1, body.health.amount);
+            Assert.Equal(1, rusher.strength.value);
+            Assert.Null(rusher.GetStatusEffectOfType(typeof(IncreaseStrengthStatus), true));
         }
 
         [Fact]
@@ -136,7 +138,8 @@ namespace Tests
             Use(host, "Q", "0 0");
             Projectile arrow = Projectile.allProjectiles.Single(p => p.name == "StuckArrow(Clone)" && p.stepsMoved > 0);
             Assert.Equal(Part("Body").transform, arrow.transform.parent);
-            Assert.Equal(2, Part("Body").health.amount);
+            // 1 from the arrow and 1 from the Explosive essence's blast.
+            Assert.Equal(1, Part("Body").health.amount);
             Assert.Equal(arrow.stepsMoved, avatar.charge.amount);
         }
 

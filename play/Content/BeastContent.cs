@@ -45,7 +45,7 @@ namespace Play
                 Beast<BasicBrain>("Earth", Controller("Bite"), b =>
                 {
                     Shielded("Body", 0, 0, 3);
-                    Zone("Bite", DamageZoneTarget.AvatarsOnly, 0, 0, 5000, 4000);
+                    Zone("Bite", DamageZoneTarget.AvatarsOnly, 0, 0, 5000, 4000, vitals[0]);
                 }, 1),
                 Beast<BeetleBrain>("Metal", Controller("Pinch"), b =>
                 {
@@ -65,7 +65,7 @@ namespace Play
                     Part<BeastBarrier>(body, "Spikes", 0, -2).gameObject.Add<BeastThorn>();
                     Part<BeastBreakable>(body, "Crystal", 0, 1, 2);
                     b.poisonSpawnPositions = new[] { Play.Build.Child(root, "Poison", 0, -1200).transform };
-                    Zone("Shatter", DamageZoneTarget.AllEntities, 0, -1200, 5000, 1600);
+                    Zone("Shatter", DamageZoneTarget.AllEntities, 0, -1200, 5000, 1600, vitals[0]);
                 }),
                 Beast<FrogBrain>("Water", Controller("Tongue,Signal_CustomEvent=Croak"), b =>
                 {
@@ -80,7 +80,7 @@ namespace Play
                         b.Set(corners[i] + "Tri", Area(corners[i] + "Tri", i % 2 == 0 ? -1500 : 1500, i < 2 ? 1000 : -1000, 3));
                         b.Set(corners[i] + "Quad", Area(corners[i] + "Quad", i % 2 == 0 ? -1000 : 1000, i < 2 ? 700 : -700));
                     }
-                    Zone("Tongue", DamageZoneTarget.AvatarsAndProjectiles, 0, -1150, 1000, 1700);
+                    Zone("Tongue", DamageZoneTarget.AvatarsAndProjectiles, 0, -1150, 1000, 1700, b.mainCore);
                 }),
                 Beast<GunTurtleBrain>("Fire", Controller("Aim,Shot"), b =>
                 {
@@ -93,8 +93,9 @@ namespace Play
                     b.singleBulletSpawn = shell.transform;
                     Part<BeastScale>(body, "Scale A", -1, 0);
                     Part<BeastScale>(body, "Scale B", 1, -1);
+                    foreach (Tile tile in body.GetComponentsInChildren<Tile>(true)) tile.isGrindableSurface = true;
                     Zone("Aim", DamageZoneTarget.None, 0, -1000, 1000, 2000);
-                    Zone("Shot", DamageZoneTarget.AvatarsOnly, 0, -1000, 1000, 2000);
+                    Zone("Shot", DamageZoneTarget.AvatarsOnly, 0, -1000, 1000, 2000, shell);
                 }),
                 Beast<MiniBeastBrain>("Earth", Controller("Nip"), b =>
                 {
@@ -107,16 +108,16 @@ namespace Play
                 Beast<RiggedBoarBrain>("Earth", Controller(null, "Impale Center=Impale", "Swipe Side+Turned Around=Swipe East", "Swipe Side=Swipe West", "Lunge Top+Turned Around=Lunge South", "Lunge Top=Lunge North"), b =>
                 {
                     Shielded("Body", 0, 0, 3);
-                    Zone("Impale", DamageZoneTarget.AvatarsOnly, 0, 0, 2500, 2000);
-                    Zone("Swipe West", DamageZoneTarget.AvatarsOnly, -1250, 0, 2500, 4000);
-                    Zone("Swipe East", DamageZoneTarget.AvatarsOnly, 1250, 0, 2500, 4000);
-                    Zone("Lunge North", DamageZoneTarget.AvatarsOnly, 0, 1000, 5000, 2000);
-                    Zone("Lunge South", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000);
+                    Zone("Impale", DamageZoneTarget.AvatarsOnly, 0, 0, 2500, 2000, vitals[0]);
+                    Zone("Swipe West", DamageZoneTarget.AvatarsOnly, -1250, 0, 2500, 4000, vitals[0]);
+                    Zone("Swipe East", DamageZoneTarget.AvatarsOnly, 1250, 0, 2500, 4000, vitals[0]);
+                    Zone("Lunge North", DamageZoneTarget.AvatarsOnly, 0, 1000, 5000, 2000, vitals[0]);
+                    Zone("Lunge South", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, vitals[0]);
                 }),
                 Beast<RiggedFrogBrain>("Water", Controller(null, "Play Back Kick Animation=Back Kick"), b =>
                 {
-                    Shielded("Body", 0, 0, 3);
-                    Zone("Back Kick", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000);
+                    foreach (BeastScale scale in Shielded("Body", 0, 0, 3).GetComponentsInChildren<BeastScale>(true)) ItemContent.DropShards(scale.gameObject);
+                    Zone("Back Kick", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, vitals[0]);
                 }),
                 Beast<RiggedSharkBrain>("Water", Controller(null, "Play Corner Bite=Corner Bite", "Play Center Snaps=Center Snaps", "Play Tail Strike=Tail Strike", "Play Cross Attack=Cross Attack", "Open Corner Bite=", "Open Tail Strike="), b =>
                 {
@@ -139,7 +140,7 @@ namespace Play
                     b.topArea = Area("Top", 0, 1400);
                     b.bottomArea = Area("Bottom", 0, -1400);
                     b.centerArea = Area("Center", 0, 0);
-                    Zone("Slam", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000);
+                    Zone("Slam", DamageZoneTarget.AvatarsOnly, 0, -1000, 5000, 2000, vitals[0]);
                 }),
                 Beast<SharkBrain>("Water", Controller("Chomp"), b =>
                 {
@@ -149,7 +150,7 @@ namespace Play
                     List<Tile> tiles = body.GetComponentsInChildren<BeastScale>(true).Select(s => s.GetComponent<Tile>()).ToList();
                     (b.possibleChompTriggerTiles, b.possibleSlashTriggerTiles, b.possibleSwipeTriggerTiles) = (tiles.GetRange(0, 1), tiles.GetRange(1, 1), tiles.GetRange(2, 1));
                     (b.topTri, b.rightTri, b.bottomTri, b.leftTri) = (Area("Top", 0, 1200, 3), Area("Right", 1800, 0, 3), Area("Bottom", 0, -1200, 3), Area("Left", -1800, 0, 3));
-                    Zone("Chomp", DamageZoneTarget.AvatarsOnly, 0, -1000, 2500, 2000);
+                    Zone("Chomp", DamageZoneTarget.AvatarsOnly, 0, -1000, 2500, 2000, b.finCore);
                 }),
             };
         }

@@ -31,6 +31,7 @@ namespace Play
             Do<StickToPartEffect>(impact);
             Do<DamageEffect>(impact);
             Do<PlaySoundEffect>(impact, s => s.eventPath = "event:/Bow/Hit");
+            Do<ApplyEssenceEffect>(impact);
             GameObject step = On<ProjectileTakeStepEvent>(single);
             Do<GainSpeedEffect>(step);
             Do<GainChargeEffect>(step);

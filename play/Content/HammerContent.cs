@@ -5,6 +5,7 @@ using BeastBreaker.Player.Ability;
 using BeastBreaker.Player.Ability.Conditions;
 using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
+using BeastBreaker.Player.StatusEffects;
 using UnityEngine;
 using static Play.ItemContent;
 
@@ -23,6 +24,7 @@ namespace Play
             GameObject impact = On<ProjectileImpactEvent>(smash);
             Do<DamageAdjacentTilesEffect>(impact, d => d.damageType = DamageAdjacentTilesEffect.DamageType.HammerCombo);
             Do<SpawnParticlesEffect>(impact, s => s.particles = sparks, typeof(ImpactNonDamageableCondition));
+            Do<ApplyEssenceEffect>(impact);
 
             var wave = Hammer("Shockwave", "A wave per action, 4 steps; it bursts [combo] more times where it stops.", AbilityMovementType.Projectile,
                 Shot(Projectile("Wave", 12f), 4, true, new AoeData(blast, AoeBehavior.EndOfMove)));
@@ -38,8 +40,10 @@ namespace Play
             var shatter = Hammer("Shatter", "Charge 5 steps; a hit scale shatters up to 3 scales around it.", AbilityMovementType.Player, Shot(null, 5, true));
             Do<ShatterEffect>(On<ProjectileImpactEvent>(shatter), s => { s.maxDamage = 3; s.shatterSound = "event:/Hammer/Shatter"; }, typeof(ImpactScaleCondition));
 
-            var roar = Hammer("Roar", "Charge 3 steps roaring: the beast's strength is halved.", AbilityMovementType.Player, Shot(null, 3, true));
+            var roar = Hammer("Roar", "Charge 3 steps roaring: the beast's strength is halved; it leaves you Winded (your charges take 1 step fewer).", AbilityMovementType.Player, Shot(null, 3, true));
             Do<ModifyBeastStatEffect>(On<AbilityStartEvent>(roar), m => { m.mode = ModifyBeastStatEffect.ModifyMode.Multiplier; m.multiplier = 0.5f; });
+            var winded = Play.Build.Prefab("Winded").Add<IncreaseHasteStatus>(s => { s.displayName = "Winded"; s.effectType = StatusEffect.EffectType.Negative; });
+            Do<ApplyPlayerStatusEffect>(On<AbilityEndEvent>(roar), a => { a.statusEffectPrefab = winded; a.value = -1; });
 
             equipment = new[] { Equipment(WeaponType.Hammer, smash, wave, shatter, roar) };
         }

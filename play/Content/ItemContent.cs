@@ -69,8 +69,8 @@ namespace Play
             cracked = crackedPrefab.Add<CrackedModifier>().Set("bonusDamage", 1).Set("meshGenerator", crackedPrefab.Add<MeshGenerator>());
 
             var acid = Effect<AcidEssenceEffect>("AcidEssenceEffect", e => e.Set("damage", 1));
-            var poison = Effect<PoisonEssenceEffect>("PoisonEssenceEffect", e => e.Set("turnDuration", 1));
-            var poisonStrong = Effect<PoisonEssenceEffect>("PoisonEssenceEffectStrong", e => e.Set("turnDuration", 2));
+            var poison = Effect<PoisonEssenceEffect>("PoisonEssenceEffect", e => e.Set("turnDuration", 2));
+            var poisonStrong = Effect<PoisonEssenceEffect>("PoisonEssenceEffectStrong", e => e.Set("turnDuration", 4));
             testEssence = Essence<ExplosiveEssence>("Explosive", "Each ability use sets off one blast that deals 1.", e => e.Set("aoePrefab", blast).Set("damage", 1));
             Essence<ExplosiveEssence>("ExplosiveStrong", "Each ability use sets off one blast that deals 3.", e => e.Set("aoePrefab", blast).Set("damage", 3));
             Essence<AcidEssence>("Acid", "Hit scales spread acid to the scales next to them.", e => e.Set("effectPrefab", acid));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BeastBreaker;
 using BeastBreaker.Data;
 using BeastBreaker.Data.Equipment;
@@ -38,7 +39,9 @@ namespace Play
                 Shot(orb, 8, false, new AoeData(blast, AoeBehavior.StepInterval, 2)));
             Do<ApplyEssenceEffect>(On<ProjectileAoeOverlapEvent>(lance));
 
-            var fracture = Ability<SpellbookAbility>("Fracture", "8 steps for 1 damage; a hit scale cracks (+1 damage taken).", 10, AbilityMovementType.Projectile, Shot(orb, 8, true));
+            var fracture = Ability<SpellbookAbility>("Fracture", "8 steps for 1 damage; the orb passes through scales, and each it hits cracks (+1 damage taken).", 10, AbilityMovementType.Projectile, Shot(orb, 8, true));
+            fracture.projectileData.doesModifyCollision = true;
+            fracture.projectileData.collisionModifier = new CollisionModifier { type = CollisionModifier.Type.Remove, priority = 1, layers = new List<GameLayer> { GameLayer.BeastScale } };
             GameObject impact = On<ProjectileImpactEvent>(fracture);
             Do<ApplyTileModifierEffect>(impact, a => a.Set("tileModifierPrefab", cracked), typeof(ImpactScaleCondition));
             Do<DamageEffect>(impact);

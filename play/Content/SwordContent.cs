@@ -5,6 +5,7 @@ using BeastBreaker.Player.Ability;
 using BeastBreaker.Player.Ability.Conditions;
 using BeastBreaker.Player.Ability.Effects;
 using BeastBreaker.Player.Ability.Events;
+using BeastBreaker.Player.StatusEffects;
 using UnityEngine;
 using static Play.ItemContent;
 using CompareOp = BeastBreaker.Player.Ability.PlayerAbilityEffectCondition.CompareOp;
@@ -27,6 +28,7 @@ namespace Play
             Do<DamageEffect>(impact);
             Do<GainChargeEffect>(impact, g => g.amount = 5);
             Do<PlaySoundEffect>(impact, s => s.eventPath = "event:/Sword/Slash");
+            Do<ApplyEssenceEffect>(impact);
 
             var bash = Ability<SwordShieldAbility>("Shield Bash", "Gain 2 block, run 3 steps: while you hold block, a hit spends 1 of it for 2 damage. A wall gives +1 action.", 0, run, Shot(null, 3, true));
             Do<GainBlockEffect>(On<AbilityStartEvent>(bash), g => g.amount = 2);
@@ -41,9 +43,9 @@ namespace Play
             rush.abilityData.impactDescription = "+2 |S:Strength| per hit";
             GameObject start = On<AbilityStartEvent>(rush);
             Do<LoseHealthEffect>(start, l => l.ignoreBlock = true);
-            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = statusEffects["IncreaseStrength"]; a.value = 2; });
+            var rushStrength = Play.Build.Prefab("RushStrength").Add<IncreaseStrengthStatus>(s => { s.displayName = "Blood Rush"; s.isTemporary = true; });
+            Do<ApplyPlayerStatusEffect>(start, a => { a.statusEffectPrefab = rushStrength; a.value = 2; });
             Do<DamageEffect>(On<ProjectileImpactEvent>(rush));
-            Do<ModifyPlayerStatusEffect>(On<AbilityEndEvent>(rush), m => m.statusEffectPrefab = statusEffects["IncreaseStrength"]);
 
             var execute = Ability<SwordShieldAbility>("Execute", "Heal 1, run 4 steps: a hit takes half the part's health; after 2 steps it also builds 2 stun.", 20, run, Shot(null, 4, true));
             execute.abilityData.impactDescription = "Hits as a |P:Slash| does";
