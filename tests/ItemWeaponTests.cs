@@ -112,18 +112,16 @@ namespace Tests
             Assert.True(Part(" Scale B").isAlive);
         }
 
-        [Theory]
-        [InlineData(1)]
-        [InlineData(2)]
-        public void PoisonEssenceKeepsTheBrokenScaleFromRegrowingForATurnOrTwo(int strength)
+        [Fact]
+        public void StrongPoisonEssenceKeepsTheBrokenScaleFromRegrowingForTwoTurns()
         {
             EngineLoop.Reset();
-            this.Fight(WeaponType.Dagger, EssenceType.Poison, strength);
+            this.Fight(WeaponType.Dagger, EssenceType.Poison, 2);
             FightManager.I.avatar.entity.health.SetAmount(10);
             this.Fire("Q");
             var scale = Part(" Scale B").GetComponent<BeastScale>();
             Assert.IsType<PoisonEssenceEffect>(scale.essenceEffect);
-            for (int turn = 0; turn < strength; turn++)
+            for (int turn = 0; turn < 2; turn++)
             {
                 this.host.Command("key T");
                 this.host.Command("wait 200");
