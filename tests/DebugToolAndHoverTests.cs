@@ -105,6 +105,11 @@ namespace Tests
             StatusEffect effect = Assert.Single(avatar.GetComponentsInChildren<StatusEffect>());
             Assert.IsType<VigorStatus>(effect);
             Assert.Equal(2, effect.value.amount);
+
+            // The fight ends with no stray copy of the effect left to throw on the scene's close.
+            this.Run("key BackQuote", "menu Body Die", "key T", "wait 300");
+            Assert.Contains("Post-game: BEAST_DIED, stats 0, 1, 0, 0", this.log);
+            Assert.DoesNotContain(this.log, l => l.StartsWith("Exception: "));
         }
 
         [Fact]

@@ -42,9 +42,7 @@ namespace BeastBreaker.DebugTools.Tools
             .Then(async value =>
           {
             var path = "Assets/Battle/PlayerStatusEffects/" + choices[choice] + ".prefab";
-            var statusEffectObj = Addressables.InstantiateAsync(path).Task;
-            // The status effect is instantiated as a fresh scene object before it is attached to
-            // the avatar.
+            var statusEffectObj = Addressables.LoadAssetAsync<GameObject>(path).Task;
             var statusEffect = (await statusEffectObj).GetComponent<StatusEffect>();
             FightManager.I.avatar.AddStatusEffect(statusEffect, value);
           });
