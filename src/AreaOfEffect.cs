@@ -25,6 +25,7 @@ namespace BeastBreaker
         public Collider2D collider;
 
         private bool isPreview;
+        private bool isDone;
 
         private void Awake()
         {
@@ -64,7 +65,7 @@ namespace BeastBreaker
 
         private void Update()
         {
-            if (isPreview) return;
+            if (isPreview || isDone) return;
 
             UpdateOverlap();
         }
@@ -132,7 +133,7 @@ namespace BeastBreaker
             // A one-shot area stops updating after its first overlap check and keeps what it
             // found.
             if (isOneShot)
-                isPreview = true;
+                isDone = true;
         }
 
         public void ShowAsPreview()

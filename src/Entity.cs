@@ -174,14 +174,14 @@ namespace BeastBreaker
 
         public static async Task StartTurnForTeam(EntityTeam team)
         {
-            var entityList = allEntities.Where(e => e.team == team);
+            var entityList = allEntities.Where(e => e.team == team).ToList();
             // Entities start their turns one after another, each awaited before the next.
             foreach (var entity in entityList) await entity.StartTurn();
         }
 
         public static async Task EndTurnForTeam(EntityTeam team)
         {
-            var entityList = allEntities.Where(e => e.team == team);
+            var entityList = allEntities.Where(e => e.team == team).ToList();
             foreach (var entity in entityList) await entity.EndTurn();
         }
 

@@ -106,7 +106,8 @@ namespace BeastBreaker
 
         /// <summary>
         /// async void, so exceptions cannot reach a caller; each round catches and logs its own so
-        /// one failing round does not stop the fight.
+        /// one failing round does not stop the fight. A FightCompleteException ends it with its
+        /// condition.
         /// </summary>
         private async void RunFightLoop()
         {
@@ -148,6 +149,10 @@ namespace BeastBreaker
 
                     await this.EndRound();
                     fullTurnCount++;
+                }
+                catch (FightCompleteException e)
+                {
+                    EndFight(e.endCondition);
                 }
                 catch (System.Exception e)
                 {

@@ -70,7 +70,7 @@ namespace BeastBreaker
 
         /// <summary>
         /// Walks segments subtracting their lengths; a distance past the end gives end and endDir.
-        /// A zero-length segment gives t/0, which Clamp01 turns into 0 or 1.
+        /// A zero-length segment gives its own end point.
         /// </summary>
         public Vector2 GetPoint(float atDist, out Vector2 dir)
         {
@@ -81,7 +81,7 @@ namespace BeastBreaker
                 float segDist = (impact.pos - prev).magnitude;
                 if (t <= segDist)
                 {
-                    float percent = Mathf.Clamp01(t / segDist);
+                    float percent = segDist > 0 ? Mathf.Clamp01(t / segDist) : 1f;
                     dir = (impact.pos - prev).normalized;
                     return Vector2.Lerp(prev, impact.pos, percent);
                 }
@@ -94,7 +94,7 @@ namespace BeastBreaker
             float endSegDist = (end - prev).magnitude;
             if (t <= endSegDist)
             {
-                float percent = Mathf.Clamp01(t / endSegDist);
+                float percent = endSegDist > 0 ? Mathf.Clamp01(t / endSegDist) : 1f;
                 dir = (end - prev).normalized;
                 return Vector2.Lerp(prev, end, percent);
             }

@@ -17,18 +17,21 @@ namespace BeastBreaker
             var polies = GetComponents<PolygonCollider2D>();
             foreach (var poly in polies)
             {
-                Vector2[] points = new Vector2[poly.points.Length];
-                for (int i = 0; i < poly.points.Length; i++)
+                // Each path is snapped and written back in its own place.
+                for (int p = 0; p < poly.pathCount; p++)
                 {
-                    // Rounds each point to the nearest multiple; at 100, (149, -51) becomes (100,
-                    // -100).
-                    points[i] = new Vector2(
-                        Mathf.Round(poly.points[i].x / this.snapIncrement) * this.snapIncrement,
-                        Mathf.Round(poly.points[i].y / this.snapIncrement) * this.snapIncrement);
+                    Vector2[] path = poly.GetPath(p);
+                    Vector2[] points = new Vector2[path.Length];
+                    for (int i = 0; i < path.Length; i++)
+                    {
+                        // Rounds each point to the nearest multiple; at 100, (149, -51) becomes
+                        // (100, -100).
+                        points[i] = new Vector2(
+                            Mathf.Round(path[i].x / this.snapIncrement) * this.snapIncrement,
+                            Mathf.Round(path[i].y / this.snapIncrement) * this.snapIncrement);
+                    }
+                    poly.SetPath(p, points);
                 }
-                // Only path 0 is written, so a polygon with more paths has them all flattened into
-                // the first.
-                poly.SetPath(0, points);
             }
 
             var edges = GetComponents<EdgeCollider2D>();

@@ -251,7 +251,7 @@ namespace BeastBreaker
             await onStartMove.Invoke();
 
             // This grows each frame by secondsSpeedUp, so long moves speed up over time.
-            var secondsPerFrame = GameSettings.I.secondsPerSecond + timeFactor;
+            var secondsPerFrame = GameSettings.I.secondsPerSecond * timeFactor;
             // Stop and OnDie set stepsRemaining to zero, which ends this loop at the next frame
             // check.
             while (stepsRemaining > 0)

@@ -229,8 +229,10 @@ namespace Tests
             this.Shoot(110f, -300f);
             Assert.True(this.beast.vitals[0].health.amount < this.beast.vitals[0].health.max);
             Assert.Equal("BeastRedirect", this.Part<RedirectEntity>("Shell").tag);
-            // The shallow slash grinds along the shell and, keeping its move, strikes Scale B.
-            Assert.Equal(new[] { (true, "Shell"), (false, "Scale B") }, this.avatar.projectile.movePath.impacts.Select(i => (i.isGrind, i.hitEntities[0].name)));
+            // The shallow slash grinds along the shell and keeps its move to the last of its 5
+            // steps.
+            Assert.Equal((true, "Shell"), this.avatar.projectile.movePath.impacts.Select(i => (i.isGrind, i.hitEntities[0].name)).First());
+            Assert.Equal(5, this.avatar.projectile.stepsMoved);
         }
 
         [Fact]

@@ -180,7 +180,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HoveredLinkOpensABlankAbilityPopupOrWarnsOfOtherKinds()
+        public void HoveredLinkOpensTheLinkedAbilityPopupOrWarnsOfOtherKinds()
         {
             EngineLoop.Reset();
             this.Start(null, "hover SwordAbility3", "hover AbilityImpact");
@@ -189,8 +189,8 @@ namespace Tests
 
             this.Run("hover SwordAbility4", "hover AbilityImpact");
             PlayerAbilityDetailView link = Object.FindObjectsOfType<PlayerAbilityDetailView>().Single(v => v.name == "AbilityLinkDetail(Clone)");
-            Assert.Null(link.ability);
-            Assert.Equal("", link.title.text);
+            Assert.Equal("Slash", link.title.text);
+            Assert.Equal("Run 5 steps: 1 damage and 5 charge per hit.", link.effectDescription.textField.text);
         }
 
         [Fact]

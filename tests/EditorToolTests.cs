@@ -82,10 +82,13 @@ namespace Tests
             Host host = Start();
             var polygon = Tool<PolygonCollider2D>("PolygonSnapper");
             Assert.Equal(new Vector2(149f, -51f), polygon.points[0]);
+            polygon.pathCount = 2;
+            polygon.SetPath(1, new[] { new Vector2(-449f, 451f), new Vector2(-251f, 649f) });
 
             host.Command("menu PolygonSnapper Update");
 
             Assert.Equal(new[] { new Vector2(100f, -100f), new Vector2(300f, 0f), new Vector2(0f, 300f) }, polygon.points);
+            Assert.Equal(new[] { new Vector2(-400f, 500f), new Vector2(-300f, 600f) }, polygon.GetPath(1));
             Assert.Equal(new[] { new Vector2(-200f, 0f), new Vector2(300f, -300f) }, Tool<EdgeCollider2D>("PolygonSnapper").points);
         }
 

@@ -120,6 +120,37 @@ namespace Tests
         }
 
         [Fact]
+        public void FightCompleteExceptionEndsTheFightWithItsCondition()
+        {
+            Host host = this.StartSwordFight();
+            bool thrown = false;
+            FightManager.I.onPlayerTurnEnd += () =>
+            {
+                if (thrown) return;
+                thrown = true;
+                throw new FightCompleteException(EndCondition.BEAST_FLEE);
+            };
+            host.Command("key T");
+            host.Command("wait 300");
+
+            Assert.Equal(EndCondition.BEAST_FLEE, Game.postGameData.endCondition);
+        }
+
+        [Fact]
+        public void AnEntityEnabledByATurnListenerLetsTheTurnGoOn()
+        {
+            Host host = this.StartSwordFight();
+            Entity first = Entity.allEntities.First(e => e.team == EntityTeam.BEAST_1);
+            Entity scale = FightManager.I.beast.GetComponentsInChildren<BeastBreaker.Beasts.Parts.BeastScale>().Select(s => s.GetComponent<Entity>()).First(e => e != first);
+            scale.gameObject.SetActive(false);
+            first.onTurnStart += () => scale.gameObject.SetActive(true);
+            host.Command("key T");
+            this.WaitForPlayerTurn(2);
+
+            Assert.DoesNotContain(this.log, l => l.Contains("Exception"));
+        }
+
+        [Fact]
         public void ShotBouncesOffTheWallAndBreaksAScale()
         {
             Host host = Game.Start(1, null, this.log.Add);

@@ -80,12 +80,30 @@ namespace Tests
             EngineLoop.Reset();
             WeaponViewController book = this.Fight(WeaponType.Spellbook);
             PlayerAbility shown = book.abilityViews[2].ability;
+            this.host.Command("hover SpellbookAbility3");
+            this.host.Command("unhover");
             this.host.Command("key W");
             int spread = book.playerAbilities.IndexOf(book.abilityViews[2].ability);
             Assert.NotEqual(shown, book.abilityViews[2].ability);
             Assert.Equal(book.playerAbilities[spread + 1], book.abilityViews[3].ability);
             Assert.Equal(0, spread % 2);
             Assert.Equal(50 - 30, (int)FightManager.I.avatar.charge);
+
+            // The detail popup, built on the first hover, shows the newly dealt ability.
+            this.host.Command("hover SpellbookAbility3");
+            Assert.Equal(book.abilityViews[2].ability.displayName, Object.FindObjectOfType<PlayerAbilityDetailView>().title.text);
+        }
+
+        [Fact]
+        public void AuraAimPreviewsOneAreaForEachStepOfItsPath()
+        {
+            EngineLoop.Reset();
+            WeaponViewController book = this.Fight(WeaponType.Spellbook);
+            GameSettings.I.stepSize = 1f;
+            if (book.abilityViews[2].ability.displayName != "Aura") this.host.Command("key W");
+            this.host.Command("key E");
+            this.host.Command("aim -2000 0");
+            Assert.Equal(6, Object.FindObjectsOfType<AreaOfEffect>().Count(a => a.name == "Aura(Clone)"));
         }
 
         [Fact]

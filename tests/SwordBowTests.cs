@@ -66,6 +66,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ShotMovesAtTheSettingsSecondsPerSecond()
+        {
+            EngineLoop.Reset();
+            Host host = this.Fight(WeaponType.Sword);
+            host.Command("key Q");
+            host.Command("aim -2000 -700");
+            Input.PressMouseButton(0);
+            Assert.True(EngineLoop.RunUntil(() => avatar.transform.position.x < 0f));
+            // The first frame of the run: its speed in steps over secondsPerSecond (sped up by one
+            // frame) of world time.
+            float seconds = World.deltaTime * (GameSettings.I.secondsPerSecond + GameSettings.I.secondsSpeedUp * World.deltaTime);
+            Assert.Equal(-(int)avatar.projectile.speed * GameSettings.I.stepSize * seconds, avatar.transform.position.x, 2);
+        }
+
+        [Fact]
         public void SwordTurnEndsWhenItsActionsAreSpent()
         {
             EngineLoop.Reset();
@@ -141,6 +156,19 @@ namespace Tests
             // 1 from the arrow and 1 from the Explosive essence's blast.
             Assert.Equal(1, Part("Body").health.amount);
             Assert.Equal(arrow.stepsMoved, avatar.charge.amount);
+
+            // An impact on two living parts at once sticks the arrow in the first.
+            var impact = new BeastBreaker.Records.ImpactRecord(arrow, Vector2.zero, Vector2.up, Vector2.up, Vector2.down, 2, true, false);
+            impact.AddEntity(Part("Body"));
+            impact.AddEntity(Part("Body Scale B"));
+            Object.FindObjectOfType<BeastBreaker.Player.Ability.Effects.StickToPartEffect>().OnProjectileImpact(arrow, impact, null).GetAwaiter().GetResult();
+            Assert.Equal(Part("Body").transform, arrow.transform.parent);
+
+            // A collected arrow is gone before the part it stuck in dies.
+            Object.Destroy(arrow.gameObject);
+            host.Run(1);
+            host.Command("menu Body Die");
+            Assert.DoesNotContain(this.log, l => l.Contains("Exception"));
         }
 
         [Fact]

@@ -42,9 +42,6 @@ namespace Play
                 v.stepPlacement1 = Play.Build.Child(go, "Step1", -20f, -40f).transform;
                 v.stepPlacement2 = Play.Build.Child(go, "Step2", 20f, -40f).transform;
                 v.stepEffectPrefab = Play.Build.Prefab("Step").Add<StepEffect>(s => s.stepSprite = s.gameObject.Add<SpriteRenderer>());
-                // The spring acts once a frame: these settle the stretch in about half a second.
-                v.stretchSpring = 30f;
-                v.stretchDamp = 0.3f;
             });
             Play.Build.Addressable(go);
         }

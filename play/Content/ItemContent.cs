@@ -129,11 +129,12 @@ namespace Play
             };
         }
 
-        /// <summary>An ability prefab, registered addressable, and the AbilityData naming it.</summary>
+        /// <summary>An ability prefab, registered addressable (also at the address a link names), and the AbilityData naming it.</summary>
         public static T Ability<T>(string name, string text, int cost, AbilityMovementType movement, PlayerAbilityProjectile shot) where T : PlayerAbility
         {
             GameObject go = Play.Build.Prefab(name);
             AssetReference reference = Play.Build.Addressable(go);
+            Addressables.Register("PlayerAbilities/" + name, go);
             return go.Add<T>(a =>
             {
                 a.baseChargeCost = cost;

@@ -8,6 +8,7 @@ namespace BeastBreaker.Pickups
 
     public void OnAttachToObject(Entity obj)
     {
+      if (parent != null) parent.onDie -= OnParentDied;
       parent = obj;
       parent.onDie += OnParentDied;
     }
@@ -20,6 +21,11 @@ namespace BeastBreaker.Pickups
       parent.onDie -= OnParentDied;
       // Unparenting keeps this object alive when the parent entity is destroyed.
       transform.SetParent(null);
+    }
+
+    void OnDestroy()
+    {
+      if (parent != null) parent.onDie -= OnParentDied;
     }
   }
 }

@@ -126,10 +126,10 @@ namespace BeastBreaker.Player
                     case AoeBehavior.StepInterval:
                     case AoeBehavior.Constant:
                         int step = 0;
-                        // One preview per step along the path. The +1 slack keeps the last step
-                        // when float error lands just past dist. Example: stepSize 1, dist 3 gives
-                        // steps 1, 2 and 3.
-                        for (float ccc = GameSettings.I.stepSize; ccc <= dist + 1; ccc += GameSettings.I.stepSize)
+                        // One preview per step along the path. The slack of a hundredth of a step
+                        // keeps the last step when float error lands just past dist. Example:
+                        // stepSize 1, dist 3 gives steps 1, 2 and 3.
+                        for (float ccc = GameSettings.I.stepSize; ccc <= dist + GameSettings.I.stepSize * 0.01f; ccc += GameSettings.I.stepSize)
                         {
                             // With stepInterval 2, only even steps get a preview. Constant, or an
                             // interval of 0 or less, previews every step.

@@ -224,7 +224,7 @@ namespace BeastBreaker.Player {
         public async Task UnreadyAbility(PlayerAbility ability) {
             if (ability != null && ability == readiedAbility) {
                 readiedAbility = null;
-                await onAbilityUnready.Invoke(null);
+                await onAbilityUnready.Invoke(ability);
                 ability.StopListeners();
 
                 RemoveAbilityCollision(ability);

@@ -91,7 +91,7 @@ namespace BeastBreaker.Player {
             // 0.2 and 1.8.
             stretch = Mathf.Clamp(stretch, -stretchMax, stretchMax);
 
-            stretchVel -= stretchSpring * stretch + stretchVel * stretchDamp;
+            stretchVel -= (stretchSpring * stretch + stretchVel * stretchDamp) * Time.deltaTime;
 
 
             // Squash and stretch keep roughly constant area, widening on one axis while narrowing

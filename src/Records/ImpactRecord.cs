@@ -80,6 +80,6 @@ namespace BeastBreaker.Records
         /// </summary>
         public override string ToString() => hitEntities.Count == 0
          ? $"({projectile.name} -> No hits)"
-         : $"({projectile.name} -> hit {hitEntities[0].name}";
+         : $"({projectile.name} -> hit {hitEntities[0].name})";
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Addressables package (UnityEngine.AddressableAssets, ResourceManagement):
 // keys and addresses resolve in a table that the host fills with Addressables.Register; loads and
-// instantiations complete at the start of the next frame, on the loop, and hand their result
-// through AsyncOperationHandle<T>.Task (default, with the error logged, for an unknown key).
+// instantiations complete at the start of the next frame, on the loop (or at once on
+// WaitForCompletion), and hand their result through AsyncOperationHandle<T>.Task (default, with
+// the error logged, for an unknown key).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -98,7 +99,7 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<T>(source.Task);
         }
 
-        private static void Complete()
+        internal static void Complete()
         {
             Action[] due = pending.ToArray();
             pending.Clear();
@@ -119,6 +120,13 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public Task<TObject> Task { get; }
         public bool IsDone => this.Task.IsCompleted;
         public TObject Result => this.Task.IsCompleted ? this.Task.Result : default;
+
+        /// <summary>Completes the pending loads now, as a synchronous load does, and returns this one's result.</summary>
+        public TObject WaitForCompletion()
+        {
+            AddressableAssets.Addressables.Complete();
+            return this.Result;
+        }
     }
 }
 

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Component, Behaviour, MonoBehaviour and ScriptableObject: components
-// reach their GameObject and siblings, and behaviours get Unity's messages from the EngineLoop.
+// Stand-in for UnityEngine.Component, Behaviour, MonoBehaviour, ScriptableObject and
+// MissingReferenceException: components reach their GameObject and siblings (a destroyed one's
+// transform throws), and behaviours get Unity's messages from the EngineLoop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +12,7 @@ namespace UnityEngine
         private GameObject owner;
 
         public GameObject gameObject => this.owner;
-        public Transform transform => this.owner?.transform;
+        public Transform transform => this.isDestroyed ? throw new MissingReferenceException($"The {this.GetType().Name} has been destroyed but you are still trying to access it.") : this.owner?.transform;
 
         public string tag
         {
@@ -45,6 +46,13 @@ namespace UnityEngine
         public void SendMessage(string methodName) => this.owner.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => this.owner.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => this.owner.SendMessage(methodName, value, options);
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 
     public class Behaviour : Component

@@ -58,20 +58,30 @@ namespace UnityEngine
     /// <summary>A single path: SetPath(0, ...) and GetPath(0) are its points.</summary>
     public class PolygonCollider2D : Collider2D
     {
+        /// <summary>Path 0, the one the physics uses.</summary>
         public Vector2[] points = new Vector2[0];
 
-        public int pathCount => 1;
+        private readonly List<Vector2[]> laterPaths = new List<Vector2[]>();
+
+        public int pathCount
+        {
+            get => 1 + this.laterPaths.Count;
+            set
+            {
+                while (this.laterPaths.Count > value - 1) this.laterPaths.RemoveAt(this.laterPaths.Count - 1);
+                while (this.laterPaths.Count < value - 1) this.laterPaths.Add(new Vector2[0]);
+            }
+        }
 
         public void SetPath(int index, Vector2[] points)
         {
-            if (index != 0) throw new ArgumentOutOfRangeException(nameof(index));
-            this.points = (Vector2[])points.Clone();
+            if (index == 0) this.points = (Vector2[])points.Clone();
+            else this.laterPaths[index - 1] = (Vector2[])points.Clone();
         }
 
         public Vector2[] GetPath(int index)
         {
-            if (index != 0) throw new ArgumentOutOfRangeException(nameof(index));
-            return (Vector2[])this.points.Clone();
+            return (Vector2[])(index == 0 ? this.points : this.laterPaths[index - 1]).Clone();
         }
 
         internal override Shape2D WorldShape() => new Shape2D(this.World(this.points), true, 0f);

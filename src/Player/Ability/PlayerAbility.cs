@@ -270,7 +270,7 @@ namespace BeastBreaker.Player.Ability {
 			// No zero damage or blocked impacts, so Vigor charges are not spent on them.
 			if (amount <= 0 || impact != null && !impact.canDoDamage) return;
 
-			onDealtDamage.Invoke(projectile, impact);
+			await onDealtDamage.Invoke(projectile, impact);
 		}
 
 		private async Task OnProjectileImpact(Projectile projectile, ImpactRecord impact, MovePath path) {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Vo;
 using BeastBreaker.UI;
+using UnityEngine.AddressableAssets;
 
 namespace BeastBreaker.Player.Ability {
 	/// <summary>
@@ -130,6 +131,7 @@ namespace BeastBreaker.Player.Ability {
 			// Only links whose id contains "PlayerAbilities" open a popup; others just log.
 			if (linkId.Contains("PlayerAbilities")) {
 				var popup = Instantiate(abilityPopupPrefab);
+				popup.SetAbility(Addressables.LoadAssetAsync<GameObject>(linkId).WaitForCompletion().GetComponent<PlayerAbility>());
 
 				activePopup = popup.hoverPopup;
 			} else {

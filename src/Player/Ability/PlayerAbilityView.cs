@@ -53,6 +53,12 @@ namespace BeastBreaker.Player.Ability
 			button.onClick.RemoveListener(OnClickButton);
 		}
 
+		private void OnDestroy()
+		{
+			if (popup != null)
+				Destroy(popup.gameObject);
+		}
+
 		private void Update()
 		{
 			// Update runs before SetAbility and after ClearAbility; without this guard
@@ -170,7 +176,7 @@ namespace BeastBreaker.Player.Ability
 			if (ability == null)
 				return;
 
-			// The popup is built once and reused; later hovers only summon it again.
+			// The popup is built once and reused; each hover sets the view's current ability on it.
 			if (popup == null)
 			{
 				popup = Instantiate(popupPrefab);
@@ -180,9 +186,9 @@ namespace BeastBreaker.Player.Ability
 				popup.transform.localScale = Vector3.one;
 
 				popup.hoverPopup.AttachTo(hoverAttachPoint);
-
-				popup.SetAbility(ability);
 			}
+
+			popup.SetAbility(ability);
 
 			popup.hoverPopup.Summon();
 		}

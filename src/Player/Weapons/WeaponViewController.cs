@@ -253,7 +253,8 @@ namespace BeastBreaker.Player.Weapons
         {
             // Charge is paid before the shot plays, so the next affordability check already sees
             // the lower charge.
-            PayForAbility(selectedAbility);
+            PlayerAbility ability = selectedAbility;
+            PayForAbility(ability);
 
             await avatar.StartAbility();
 
@@ -261,7 +262,7 @@ namespace BeastBreaker.Player.Weapons
 
             await avatar.EndAbility();
 
-            OnAbilityEnd(selectedAbility);
+            OnAbilityEnd(ability);
         }
 
         protected virtual bool CanAffordAbility(PlayerAbility ability)

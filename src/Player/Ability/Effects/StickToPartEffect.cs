@@ -13,10 +13,10 @@ namespace BeastBreaker.Player.Ability.Effects
     {
         private void Attach(Projectile projectile, ImpactRecord impact)
         {
-            // SingleOrDefault requires at most one living hit entity; with none, the projectile is
-            // left as it is.
+            // The first living hit entity holds the projectile; with none, the projectile is left
+            // as it is.
             var hitEntity = impact.hitEntities.
-                SingleOrDefault(e => e.isAlive);
+                FirstOrDefault(e => e.isAlive);
             
             if (hitEntity != null)
             {
