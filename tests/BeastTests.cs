@@ -170,7 +170,7 @@ namespace Tests
             BeastCore claw = beetle.armBone.GetComponentInChildren<BeastCore>();
             beetle.torsoCore.entity.Die(null, false);
             this.EndTurn();
-            Assert.Equal((false, false), (claw.entity.isAlive, this.beast.destroyedCores.Contains(claw)));
+            Assert.Equal((false, false, false), (claw.entity.isAlive, beetle.armBone.isAlive, this.beast.destroyedCores.Contains(claw)));
             Assert.Equal(EndCondition.BEAST_DIED, FightManager.I.endCondition);
         }
 
@@ -197,6 +197,16 @@ namespace Tests
             scale.entity.Die(null, false);
             this.EndTurn();
             Assert.Equal((true, 0), (scale.entity.isAlive, this.beast.poppedScales.Count));
+        }
+
+        [Fact]
+        public void AFlashWithNoFadeResolvesAtOnce()
+        {
+            EngineLoop.Reset();
+            this.Fight<BasicBrain>("Basic");
+            bool resolved = false;
+            this.beast.allScales.First().tile.Flash(Color.white, 0f).Then(() => resolved = true);
+            Assert.True(resolved);
         }
 
         [Fact]
@@ -241,10 +251,11 @@ namespace Tests
             EngineLoop.Reset();
             this.Fight<MiniBeastBrain>("MiniBeast");
             var guard = this.Part<Collider2D>("Tail Guard");
+            var bone = this.Part<Entity>("Tail").GetComponentInParent<BeastBone>();
             this.Part<Entity>("Tail").Die(null, false);
-            Assert.False(guard.enabled);
+            Assert.Equal((false, false), (guard.enabled, bone.isAlive));
             this.EndTurn();
-            Assert.Equal((0, true, 0), (this.hurt, guard.enabled, this.beast.destroyedCores.Count));
+            Assert.Equal((0, true, true, 0), (this.hurt, guard.enabled, bone.isAlive, this.beast.destroyedCores.Count));
         }
 
         [Fact]

@@ -221,10 +221,10 @@ namespace Tests
             avatar.entity.onDamaged += record => attackers.Add(record.attacker);
 
             attack.EvaluateAllOverlappingEntities();
-            definition.OnTriggerAttack(attack, value);
-            host.Run(30);
-            definition.OnEntityStopMove(avatar.entity, attack, value);
-            host.Run(30);
+            var trigger = definition.OnTriggerAttack(attack, value);
+            Assert.True(EngineLoop.RunUntil(() => trigger.IsCompleted));
+            var stop = definition.OnEntityStopMove(avatar.entity, attack, value);
+            Assert.True(EngineLoop.RunUntil(() => stop.IsCompleted));
 
             Assert.Equal(new IDamageDealer[] { source, source }, attackers);
             Assert.Equal(1, avatar.entity.health.amount);
@@ -306,7 +306,7 @@ namespace Tests
             value.magnitude.SetAmount(3);
             host.Command("hover AcidZone");
             Assert.Same(popup, Assert.Single(Host.FindObject("Canvas").GetComponentsInChildren<DamageZoneDetailView>()));
-            Assert.Contains(">2<", popup.description.textField.text);
+            Assert.Contains(">3<", popup.description.textField.text);
         }
     }
 }

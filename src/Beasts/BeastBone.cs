@@ -19,6 +19,7 @@ namespace BeastBreaker.Beasts
         // Called by this or a boss beast's script to kill a branch by given entity
         public void Die(DeathRecord record)
 		{
+            didDie = true;
             var beast = GetComponentInParent<Beast>();
             // Doesn't deliver a result, since it does not include corpse claim prompts or anything like that
             ExecuteOnChildComponents<Entity>(this, (entity) => {
@@ -45,6 +46,7 @@ namespace BeastBreaker.Beasts
 		// Restores the parts of this branch
 		public void Regenerate()
 		{
+            didDie = false;
             var beast = GetComponentInParent<Beast>();
             ExecuteOnChildComponents<Entity>(this, (entity) => {
                 // Add scales back to this beast

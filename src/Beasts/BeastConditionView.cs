@@ -92,6 +92,8 @@ namespace BeastBreaker.Beasts
 			beast.onGainCondition -= OnBeastGainCondition;
 			beast.onLoseCondition -= OnBeastLoseCondition;
 			conditionBuildup.onChangeAmount -= OnChangeAmount;
+			if (beast.GetComponent(beast.GetConditionComponentType(conditionType)) is BeastCondition condition)
+				condition.duration.onChangeAmount -= OnDurationChange;
 			beast = null;
 			conditionBuildup = null;
 		}

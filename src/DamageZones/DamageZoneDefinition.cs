@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Vo;
 
@@ -43,46 +44,46 @@ namespace BeastBreaker.DamageZones
     public float worldTiling = 10;
 
     /// <summary>
-    /// Each hook fans out to every effect in list order, so the order of effects sets the order
-    /// they run.
+    /// Each hook fans out to every effect in list order, each awaited before the next, so the
+    /// order of effects sets the order they run.
     /// </summary>
-    public void OnTriggerAttack(BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
+    public async Task OnTriggerAttack(BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
     {
       foreach (var effect in this.effects)
       {
-        effect.OnTriggerAttack(attack, zoneValue);
+        await effect.OnTriggerAttack(attack, zoneValue);
       }
     }
 
-    public void OnEntityEnter(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
+    public async Task OnEntityEnter(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
     {
       foreach (var effect in this.effects)
       {
-        effect.OnEntityEnter(entity, attack, zoneValue);
+        await effect.OnEntityEnter(entity, attack, zoneValue);
       }
     }
 
-    public void OnEntityExit(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
+    public async Task OnEntityExit(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
     {
       foreach (var effect in this.effects)
       {
-        effect.OnEntityExit(entity, attack, zoneValue);
+        await effect.OnEntityExit(entity, attack, zoneValue);
       }
     }
 
-    public void OnEntityStartMove(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
+    public async Task OnEntityStartMove(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
     {
       foreach (var effect in this.effects)
       {
-        effect.OnEntityStartMove(entity, attack, zoneValue);
+        await effect.OnEntityStartMove(entity, attack, zoneValue);
       }
     }
 
-    public void OnEntityStopMove(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
+    public async Task OnEntityStopMove(Entity entity, BeastBreaker.Beasts.BeastAttack attack, DamageZoneValue zoneValue)
     {
       foreach (var effect in this.effects)
       {
-        effect.OnEntityStopMove(entity, attack, zoneValue);
+        await effect.OnEntityStopMove(entity, attack, zoneValue);
       }
     }
 

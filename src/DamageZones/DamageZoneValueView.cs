@@ -61,6 +61,7 @@ namespace BeastBreaker.DamageZones
         void OnDestroy()
         {
             ClearValue();
+            if (popup != null) Destroy(popup.gameObject);
         }
 
         #endregion
@@ -126,7 +127,8 @@ namespace BeastBreaker.DamageZones
             if (value == null) return;
 
 
-            // The popup is created on first hover only; later hovers resummon the same instance.
+            // The popup is created on first hover only; later hovers resummon the same instance
+            // with the current value.
             if (popup == null)
             {
                
@@ -138,12 +140,11 @@ namespace BeastBreaker.DamageZones
                 popup.transform.localScale = Vector3.one;
                 popup.hoverPopup.attachDirection = hoverAttachDirection;
                 popup.hoverPopup.AttachTo(hoverAttachPoint);
-                // The popup keeps the value from its first hover; a later SetValue does not update
-                // it.
-                popup.SetValue(value);
 
 
             }
+
+            popup.SetValue(value);
 
             popup.hoverPopup.Summon();
 

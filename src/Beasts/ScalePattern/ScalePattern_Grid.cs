@@ -44,7 +44,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 
             Vector2 start = origin;
             if (!generator.gridAlignToCorner)
-                start -= vectorInc * gridWidth * 0.5f - vectorSide * gridHeight * 0.5f;
+                start -= vectorInc * gridWidth * 0.5f + vectorSide * gridHeight * 0.5f;
             HashSet<HashVector> checkedPoints = new HashSet<HashVector>();
             HashSet<HashVector> toCheckPoints = new HashSet<HashVector>();
             toCheckPoints.Add(new HashVector(start, 1f));

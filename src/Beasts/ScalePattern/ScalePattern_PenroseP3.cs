@@ -186,8 +186,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 
 		/// <summary>
 		/// Adds shapes onto the corner's first open line until the corner closes, with at most 20
-		/// additions. Tries one option and then the other, so at least two options must be given; a
-		/// single option is only ever read as index 0 when it fits.
+		/// additions. Tries one option and then the other, if there is another.
 		/// </summary>
 		void SolveCorner(Corner corner, ShapeDef[] optionsList)
 		{
@@ -197,7 +196,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 				Line line = corner.pendingLine1;
 				ShapeDef[] options = optionsList.ShuffleList();
 				Shape newShape = AddShape(line, options[0]);
-				if (newShape == null)
+				if (newShape == null && options.Length > 1)
 					newShape = AddShape(line, options[1]);
 
 				if (newShape == null)
@@ -540,12 +539,12 @@ namespace BeastBreaker.Beasts.ScalePattern
 					break;
 				}
 
-				// Each pass counts as one failure; after 50, all shapes are dropped and an empty
-				// list is returned.
+				// Each pass counts as one failure; if the 50th still leaves a corner pending, all
+				// shapes are dropped and an empty list is returned.
 				failures++;
 			} while (hasPendingCorner && failures < 50);
 
-			if (failures >= 50)
+			if (hasPendingCorner)
 			{
 				shapes.Clear();
 				Debug.LogError("Too many failures");

@@ -203,9 +203,9 @@ namespace BeastBreaker.Beasts.Tiles
             matBlock.SetColor(AddColor, flashColor);
             ApplyMaterialBlock();
 
-            StartCoroutine(FlashCo(flashColor, fadeTime, endAlpha));
-
 			flashPromise = new Promise();
+
+            StartCoroutine(FlashCo(flashColor, fadeTime, endAlpha));
 
 			return flashPromise;
         }
