@@ -73,6 +73,11 @@ namespace Tests
             host.Command("menu ColorMesh Refresh Meshes");
 
             Assert.Equal(new[] { Color.black, Color.blue, Color.green, Color.red }, Tool<MeshFilter>("ColorMesh").sharedMesh.colors);
+            // A rebuild replaces the colour stream and frees the one it made before.
+            Mesh stream = Tool<MeshRenderer>("ColorMesh").additionalVertexStreams;
+            host.Command("menu ColorMesh Refresh Meshes");
+            Assert.False(stream);
+            Assert.True(Tool<MeshRenderer>("ColorMesh").additionalVertexStreams);
         }
 
         [Fact]
@@ -99,7 +104,7 @@ namespace Tests
             Start();
 
             var material = Tool<UVMaterial>("UVMaterial");
-            Assert.Equal((0.75f, true, false), (material.scale, material.flipX, material.flipY));
+            Assert.Equal((0.25f, true, false), (material.scale, material.flipX, material.flipY));
             Assert.Equal(30f, Block(material.GetComponent<MeshRenderer>()).GetFloat("SpriteRotation"));
         }
 
@@ -181,16 +186,20 @@ namespace Tests
             var events = new GameObject("EventSystem").AddComponent<EventSystem>();
             var list = new GameObject("List").AddComponent<ButtonList>();
             list.buttons = Enumerable.Range(0, 3).Select(i => (Selectable)new GameObject("Button" + i).AddComponent<Button>()).ToList();
-            int lost = 0;
+            int lost = 0, changes = 0;
             list.onLoseFocus += () => lost++;
             list.Focus(2);
+            list.onChangeFocus += () => changes++;
 
-            // The index is clamped into the shorter list, but the removed button stays selected,
-            // and the list leaves a selection that is not one of its buttons alone.
+            // The index is clamped into the shorter list, and that button of the new list is
+            // selected.
             list.ReplaceFullList(list.buttons.Take(2).ToList());
             Assert.Same(list.buttons[1], list.selectedButton);
+            Assert.Equal(("Button1", 1), (events.currentSelectedGameObject.name, changes));
+            // The list leaves a selection that is not one of its buttons alone.
+            events.SetSelectedGameObject(new GameObject("Other"));
             list.LoseFocus();
-            Assert.Equal("Button2", events.currentSelectedGameObject.name);
+            Assert.Equal("Other", events.currentSelectedGameObject.name);
             list.Focus();
             list.LoseFocus();
             Assert.Null(events.currentSelectedGameObject);
@@ -200,6 +209,22 @@ namespace Tests
             Assert.False(list.isFocused);
             Assert.Null(ButtonList.focusedList);
             Assert.Equal(3, lost);
+        }
+
+        [Fact]
+        public void ButtonListFocusWrapsPastUnusableEndsToTheUsableButton()
+        {
+            EngineLoop.Reset();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var list = new GameObject("List").AddComponent<ButtonList>();
+            list.buttons = Enumerable.Range(0, 3).Select(i => (Selectable)new GameObject("Button" + i).AddComponent<Button>()).ToList();
+            list.Focus(2);
+            list.LoseFocus();
+            list.buttons[0].interactable = false;
+            list.buttons[2].interactable = false;
+
+            list.Focus();
+            Assert.Same(list.buttons[1], list.selectedButton);
         }
 
         [Fact]

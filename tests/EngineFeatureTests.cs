@@ -48,6 +48,38 @@ namespace Tests
         }
 
         [Fact]
+        public void FocusWrapsPastUnusableEndsToTheUsableButton()
+        {
+            EngineLoop.Reset();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var group = new GameObject("Group").AddComponent<SelectionGroup>();
+            Button first = AddButton(group, "First", Vector3.zero);
+            Button middle = AddButton(group, "Middle", Vector3.right);
+            Button last = AddButton(group, "Last", Vector3.up);
+            group.Focus(2);
+            group.LoseFocus();
+            first.interactable = false;
+            last.interactable = false;
+
+            group.Focus();
+            Assert.Same(middle, group.selectedButton);
+        }
+
+        [Fact]
+        public void ReplacingAFocusedGroupsListSelectsTheNewButton()
+        {
+            EngineLoop.Reset();
+            var events = new GameObject("EventSystem").AddComponent<EventSystem>();
+            var group = new GameObject("Group").AddComponent<SelectionGroup>();
+            AddButton(group, "Old", Vector3.zero);
+            group.Focus();
+
+            var replacement = new GameObject("New").AddComponent<Button>();
+            group.ReplaceFullList(new List<Selectable> { replacement });
+            Assert.Same(replacement.gameObject, events.currentSelectedGameObject);
+        }
+
+        [Fact]
         public void FocusingSecondGroupLogsErrorAndTakesFocus()
         {
             EngineLoop.Reset();

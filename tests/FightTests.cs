@@ -5,6 +5,7 @@ using BeastBreaker.Battle;
 using BeastBreaker.Beasts;
 using BeastBreaker.Beasts.Conditions;
 using BeastBreaker.Player.Weapons;
+using BeastBreaker.UI;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -117,6 +118,17 @@ namespace Tests
             Assert.Contains(this.log, l => l == $"Post-game: {end}, stats {stats}");
             Assert.Equal(turnsBonus, Game.postGameData.stats[0].value, 3);
             Assert.Contains(this.log, l => l.StartsWith($"  [{alert}Text] "));
+        }
+
+        [Fact]
+        public void ASecondFightViewControllerLeavesTheFirstInCharge()
+        {
+            this.StartSwordFight();
+            FightViewController first = FightViewController.I;
+            Object.Instantiate(first.gameObject);
+            EngineLoop.Frame();
+
+            Assert.Same(first, FightViewController.I);
         }
 
         [Fact]

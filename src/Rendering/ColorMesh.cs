@@ -12,6 +12,7 @@ namespace BeastBreaker.Rendering {
         /// </summary>
         private int blinkId, flashId;
         private bool flashing, blinking;
+        private Mesh colorStream;
         // NOTE: It'd be nice to know if someone changed colors while we are blinking
         // or flashing, but it's probably worthless to track that 
         private Color startTL, startTR, startBL, startBR;
@@ -28,6 +29,8 @@ namespace BeastBreaker.Rendering {
         }
 
         private void OnDisable() {
+            // The flash's coroutine stops with the object, so it no longer holds the colours.
+            flashing = false;
             StopBlink();
         }
 
@@ -95,6 +98,13 @@ namespace BeastBreaker.Rendering {
             // Passing true frees the CPU copy, so this stream can no longer be read back from
             // script.
             colorMesh.UploadMeshData(true);
+            // Only the stream this component made is destroyed, so a copy never frees its
+            // source's.
+            if (colorStream != null) {
+                if (Application.isPlaying) Destroy(colorStream);
+                else DestroyImmediate(colorStream);
+            }
+            colorStream = colorMesh;
             meshRenderer.additionalVertexStreams = colorMesh;
 
             // In the editor the colours are also baked into the shared mesh and saved.

@@ -46,9 +46,9 @@ namespace BeastBreaker.Rendering {
         /// </summary>
         protected void UpdateMath() {
             if (uniformScale) {
-                tiling = new Vector2((1-scale) * (flipX ? -1 : 1), (1-scale) * (flipY ? -1 : 1));
+                tiling = new Vector2(scale * (flipX ? -1 : 1), scale * (flipY ? -1 : 1));
             } else {
-                scale = 1 - Mathf.Abs(tiling.x);
+                scale = Mathf.Abs(tiling.x);
                 flipX = tiling.x < 0;
                 flipY = tiling.y < 0;
             }

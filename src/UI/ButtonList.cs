@@ -305,18 +305,32 @@ namespace BeastBreaker.UI
 				nextIndex = 0;
 			}
 
-			// Always ends: each step either moves toward an end or returns at it.
+			// Always ends: each step moves on, wraps or returns at an end, and a full lap returns.
+			int start = nextIndex;
 			while	(!buttons[nextIndex].gameObject.activeInHierarchy || !buttons[nextIndex].interactable)
 			{
 				nextIndex = nextIndex + dir;
 
-				// After a wrap while skipping, the far-end index is returned without checking that
-				// it is usable.
+				// A wrap while skipping goes on checking from the far end.
 				if (dir < 0 && nextIndex < 0)
-					return wrapSelection ? buttons.Count - 1 : selectedIndex;
+				{
+					if (!wrapSelection)
+						return selectedIndex;
+
+					nextIndex = buttons.Count - 1;
+				}
 
 				else if (dir > 0 && nextIndex >= buttons.Count)
-					return wrapSelection ? 0 : selectedIndex;
+				{
+					if (!wrapSelection)
+						return selectedIndex;
+
+					nextIndex = 0;
+				}
+
+				// Back where the search began, so no button is usable.
+				if (nextIndex == start)
+					return dir < 0 ? buttons.Count - 1 : 0;
 			}
 
 			return nextIndex;
@@ -351,7 +365,7 @@ namespace BeastBreaker.UI
 				// The old index is clamped into the new list, e.g. 4 with 3 buttons becomes 2.
 				selectedIndex = Mathf.Clamp(selectedIndex, 0, buttons.Count - 1);
 
-				SelectButton(selectedIndex, fireEvent: true);
+				SelectButton(selectedIndex, forceSelection: true, fireEvent: true);
 			}
 		}
 

@@ -38,7 +38,10 @@ namespace BeastBreaker.UI {
         public FightOverView fightOver;
         
         private void Awake() {
-            if (I != null) Destroy(gameObject);
+            if (I != null) {
+                Destroy(gameObject);
+                return;
+            }
             I = this;
         }
 

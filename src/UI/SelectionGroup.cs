@@ -200,14 +200,22 @@ namespace BeastBreaker.UI {
                     return selectedIndex;
             }
 
+            int start = potential;
             while (!buttons[potential].gameObject.activeInHierarchy || !buttons[potential].interactable) {
                 // If the next button isn't active, go to the next one
                 potential += dir;
 
-                if (dir < 0 && potential < 0) // Not on wrap selection, and we've hit the start and found nothing
-                    return wrapSelection ? buttons.Count - 1 : selectedIndex;
-                if (dir > 0 && potential >= buttons.Count) // Not on wrap selection, and we've hit the end and found nothing
-                    return wrapSelection ? 0 : selectedIndex;
+                if (dir < 0 && potential < 0) { // Hit the start: wrap to the end, or stop here
+                    if (!wrapSelection) return selectedIndex;
+                    potential = buttons.Count - 1;
+                }
+                if (dir > 0 && potential >= buttons.Count) { // Hit the end: wrap to the start, or stop here
+                    if (!wrapSelection) return selectedIndex;
+                    potential = 0;
+                }
+                // Back where the search began, so no button is usable.
+                if (potential == start)
+                    return dir < 0 ? buttons.Count - 1 : 0;
             }
 
 
@@ -231,11 +239,12 @@ namespace BeastBreaker.UI {
         public void ReplaceFullList(List<Selectable> newList) {
             buttons = newList;
             if (isFocused) {
-                if (buttons.Count == 0) LoseFocus();
-                // After LoseFocus on an empty list this clamps to -1. SelectButton would then
-                // index -1.
+                if (buttons.Count == 0) {
+                    LoseFocus();
+                    return;
+                }
                 selectedIndex = Mathf.Clamp(selectedIndex, 0, buttons.Count-1);
-                SelectButton(selectedIndex);
+                SelectButton(selectedIndex, forceSelection: true);
             }
         }
 
