@@ -129,7 +129,7 @@ namespace Play
             };
         }
 
-        /// <summary>An ability prefab, registered addressable (also at the address a link names), and the AbilityData naming it.</summary>
+        /// <summary>An ability prefab, registered addressable and at its link's address, and the AbilityData naming it.</summary>
         public static T Ability<T>(string name, string text, int cost, AbilityMovementType movement, PlayerAbilityProjectile shot) where T : PlayerAbility
         {
             GameObject go = Play.Build.Prefab(name);
