@@ -28,28 +28,28 @@ public class Arena : MonoBehaviour
 	/// </summary>
 	public float height => size / Constants.ARENA_ASPECT_RATIO;
 
-	public float left => (0f - width) / 2f;
+	public float left => -width / 2f;
 
 	public float right => width / 2f;
 
 	public float top => height / 2f;
 
-	public float bottom => (0f - height) / 2f;
+	public float bottom => -height / 2f;
 
 	public void SetArenaSize(float size)
 	{
 		this.size = size;
 		// Walls are 1000 units thick and extend 1000 past each corner, so fast movement cannot
 		// slip through or around them.
-		float num = 1000f;
-		topWall.transform.position = new Vector2(0f, top + num / 2f);
-		topWall.size = new Vector2(width + 2f * num, num);
-		bottomWall.transform.position = new Vector2(0f, bottom - num / 2f);
-		bottomWall.size = new Vector2(width + 2f * num, num);
-		leftWall.transform.position = new Vector2(left - num / 2f, 0f);
-		leftWall.size = new Vector2(num, height + 2f * num);
-		rightWall.transform.position = new Vector2(right + num / 2f, 0f);
-		rightWall.size = new Vector2(num, height + 2f * num);
+		float wallThickness = 1000f;
+		topWall.transform.position = new Vector2(0f, top + wallThickness / 2f);
+		topWall.size = new Vector2(width + 2f * wallThickness, wallThickness);
+		bottomWall.transform.position = new Vector2(0f, bottom - wallThickness / 2f);
+		bottomWall.size = new Vector2(width + 2f * wallThickness, wallThickness);
+		leftWall.transform.position = new Vector2(left - wallThickness / 2f, 0f);
+		leftWall.size = new Vector2(wallThickness, height + 2f * wallThickness);
+		rightWall.transform.position = new Vector2(right + wallThickness / 2f, 0f);
+		rightWall.size = new Vector2(wallThickness, height + 2f * wallThickness);
 		// Listeners run after the bounds and walls are updated.
 		this.onArenaSetup?.Invoke();
 	}
@@ -102,13 +102,13 @@ public class Arena : MonoBehaviour
 		case ArenaArea.SouthTriangle:
 			if (point.y < 0f)
 			{
-				return Mathf.Abs(point.x) <= (0f - point.y) * Constants.ARENA_ASPECT_RATIO;
+				return Mathf.Abs(point.x) <= -point.y * Constants.ARENA_ASPECT_RATIO;
 			}
 			return false;
 		case ArenaArea.WestTriangle:
 			if (point.x < 0f)
 			{
-				return Mathf.Abs(point.y) * Constants.ARENA_ASPECT_RATIO < (0f - point.x);
+				return Mathf.Abs(point.y) * Constants.ARENA_ASPECT_RATIO < -point.x;
 			}
 			return false;
 		// Quadrants are half-planes that overlap each other, and zero counts as north or east.

@@ -14,14 +14,14 @@ public class ArenaBackground : MonoBehaviour
 	private void OnDrawGizmosSelected()
 	{
 		Vector2 arenaDimensions = Arena.GetArenaDimensions(size);
-		float num = (0f - arenaDimensions.x) / 2f;
-		float num2 = arenaDimensions.x / 2f;
-		float num3 = arenaDimensions.y / 2f;
-		float num4 = (0f - arenaDimensions.y) / 2f;
+		float left = -arenaDimensions.x / 2f;
+		float right = arenaDimensions.x / 2f;
+		float top = arenaDimensions.y / 2f;
+		float bottom = -arenaDimensions.y / 2f;
 		Gizmos.color = Color.white;
-		Gizmos.DrawLine(new Vector2(num, num4), new Vector2(num2, num4));
-		Gizmos.DrawLine(new Vector2(num2, num4), new Vector2(num2, num3));
-		Gizmos.DrawLine(new Vector2(num2, num3), new Vector2(num, num3));
-		Gizmos.DrawLine(new Vector2(num, num3), new Vector2(num, num4));
+		Gizmos.DrawLine(new Vector2(left, bottom), new Vector2(right, bottom));
+		Gizmos.DrawLine(new Vector2(right, bottom), new Vector2(right, top));
+		Gizmos.DrawLine(new Vector2(right, top), new Vector2(left, top));
+		Gizmos.DrawLine(new Vector2(left, top), new Vector2(left, bottom));
 	}
 }
