@@ -55,20 +55,20 @@ namespace BeastBreaker
 
 				if (targetEntity.GetComponent<Beasts.Parts.BeastCore>() != null)
 				{
-                    if (gameObject.layer != 12)
-                        gameObject.layer = 12;
+                    if (gameObject.layer != (int)GameLayer.BeastCore)
+                        gameObject.layer = (int)GameLayer.BeastCore;
 				}
 
 				else if (targetEntity.GetComponent<Beasts.Parts.BeastScale>() != null)
 				{
-                    if (gameObject.layer != 13)
-                        gameObject.layer = 13;
+                    if (gameObject.layer != (int)GameLayer.BeastScale)
+                        gameObject.layer = (int)GameLayer.BeastScale;
                 }
 
                 else if (targetEntity.GetComponent<Beasts.Parts.BeastBarrier>() != null)
                 {
-                    if (gameObject.layer != 10)
-                        gameObject.layer = 10;
+                    if (gameObject.layer != (int)GameLayer.BeastBarrier)
+                        gameObject.layer = (int)GameLayer.BeastBarrier;
                 }
             }
 		}
