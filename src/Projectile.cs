@@ -289,7 +289,7 @@ namespace BeastBreaker
                     if (hit)
                     {
                         // bounce
-                        var collider = hit.collider.GetComponent<Entity>();
+                        var hitEntity = hit.collider.GetComponent<Entity>();
                         var tile = hit.collider.GetComponent<Tile>();
 
                         var moveAmount = (hit.centroid - (Vector2)transform.position).magnitude;
@@ -340,7 +340,7 @@ namespace BeastBreaker
                         var isArenaHit = hit.collider.CompareTag("Arena");
                         impactRecord.didHitArena = isArenaHit;
 
-                        impactRecord.AddEntity(collider);
+                        impactRecord.AddEntity(hitEntity);
                         impacts.Add(impactRecord);
                     }
                     else if (damageHit)
