@@ -81,7 +81,7 @@ namespace BeastBreaker
                 if (consumable == null) continue;
                 // Awaited one by one so consumables are added in array order; null slots are
                 // skipped.
-                GameObject equip = (GameObject)await consumable.battlePrefab.InstantiateAsync().Task;
+                GameObject equip = await consumable.battlePrefab.InstantiateAsync().Task;
                 Consumable c = equip.GetComponent<Consumable>();
                 avatar.AddConsumable(c);
             }
