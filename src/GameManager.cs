@@ -83,8 +83,7 @@ namespace BeastBreaker
 
         public static bool IsIntentionButtonDown()
         {
-            bool value = false;
-            return value;
+            return false;
         }
     }
 }
