@@ -119,8 +119,8 @@ namespace BeastBreaker
             {
                 // Removals are reported before additions, so listeners see an entity leave before
                 // a new one enters in the same check.
-                foreach(var aoe in removedEntities)
-                    entities.Remove(aoe);
+                foreach(var removed in removedEntities)
+                    entities.Remove(removed);
                 onRemoveEntities?.Invoke(removedEntities);
             }
 
