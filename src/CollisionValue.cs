@@ -37,23 +37,23 @@ namespace BeastBreaker
 
         private void RecalculateLayerMask() 
         {
-            var layerDict = new Dictionary<GameLayer, LayerMath>();
+            var layerDict = new Dictionary<GameLayer, LayerState>();
 
             foreach(var mod in modifiers)
             {
                 var enabling = mod.type == CollisionModifier.Type.Add;
-                foreach (var layers in mod.layers)
+                foreach (var layer in mod.layers)
                 {
-                    if (!layerDict.ContainsKey(layers))
-                        layerDict[layers] = new LayerMath();
+                    if (!layerDict.ContainsKey(layer))
+                        layerDict[layer] = new LayerState();
 
                     // A modifier wins a layer only with strictly higher priority, so on a tie the
                     // first one added stays. For example, Add at 1 then Remove at 1 leaves the
                     // layer enabled.
-                    if(mod.priority > layerDict[layers].priority)
+                    if(mod.priority > layerDict[layer].priority)
                     {
-                        layerDict[layers].enabled = enabling;
-                        layerDict[layers].priority= mod.priority;
+                        layerDict[layer].enabled = enabling;
+                        layerDict[layer].priority= mod.priority;
                     }
                 }
             }
@@ -73,7 +73,7 @@ namespace BeastBreaker
         private List<CollisionModifier> modifiers = new List<CollisionModifier>();
 
 
-        private class LayerMath
+        private class LayerState
         {
             public bool enabled; 
             /// <summary>
