@@ -8,7 +8,7 @@ namespace BeastBreaker
     /// </summary>
     public class PackingCircle : MonoBehaviour
     {
-        public const int PackingLayer = 15;
+        public const int PackingLayer = (int)GameLayer.PackingGuide;
         public float radius = 1000;
 
         public Vector2 center => transform.position;
@@ -20,9 +20,9 @@ namespace BeastBreaker
         public Vector2 GetPushedCircleCenter(Vector2 otherCenter, float otherRadius)
         {
             float sumRadSq = (radius + otherRadius) * (radius + otherRadius);
-            float dist = (center - otherCenter).sqrMagnitude;
+            float distSq = (center - otherCenter).sqrMagnitude;
 
-            if (dist >= sumRadSq) return otherCenter;
+            if (distSq >= sumRadSq) return otherCenter;
 
             float angle = Vo.VoHelp2D.GetAngle(otherCenter - center);
             return center + Vo.VoHelp2D.GetVector(angle, Mathf.Sqrt(sumRadSq));
@@ -44,7 +44,7 @@ namespace BeastBreaker
                 moved = false;
                 float maxMove = 0;
                 Vector2 bestMove = Vector2.zero;
-                Vector2 bestMoveDirOwningCircle = Vector2.zero;
+                Vector2 bestMoveCircleCenter = Vector2.zero;
 
                 // Pick the push that moves this circle the farthest
                 foreach (PackingCircle otherCircle in otherCircles)
@@ -57,7 +57,7 @@ namespace BeastBreaker
 
                         maxMove = moveDist;
                         bestMove = pushPos;
-                        bestMoveDirOwningCircle = otherCircle.center;
+                        bestMoveCircleCenter = otherCircle.center;
                         moved = true;
 
                         // primaryDir keeps the direction of the first push.
@@ -70,8 +70,8 @@ namespace BeastBreaker
 
                 if (moved)
                 {
-                    Debug.Log(bestMoveDirOwningCircle);
-                    Debug.DrawLine(newPos, bestMoveDirOwningCircle, Color.black, 10);
+                    Debug.Log(bestMoveCircleCenter);
+                    Debug.DrawLine(newPos, bestMoveCircleCenter, Color.black, 10);
                     Debug.DrawLine(newPos, bestMove, Color.red, 10);
                     newPos = bestMove;
                 }
