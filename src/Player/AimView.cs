@@ -58,7 +58,7 @@ namespace BeastBreaker.Player
             // single line from start to end.
             float lineLength = float.MaxValue;
             var segments = 1;
-            var remdrColor = Color.Lerp(data.ability.bgColor, Color.white, 0.5f);
+            var remainderColor = Color.Lerp(data.ability.bgColor, Color.white, 0.5f);
             if (data.isSolid)
             {
                 for (var i = 0; i < segments; ++i)
@@ -96,8 +96,8 @@ namespace BeastBreaker.Player
                 newLine.line.sharedMaterial = dottedMaterial;
                 newLine.line.startWidth = data.radius * 2;
                 newLine.line.endWidth = data.radius * 2;
-                newLine.line.startColor = remdrColor;
-                newLine.line.endColor = remdrColor;
+                newLine.line.startColor = remainderColor;
+                newLine.line.endColor = remainderColor;
             }
 
             // The arrow only shows at a bounce point and points along the outgoing direction.
@@ -129,7 +129,7 @@ namespace BeastBreaker.Player
                         // One preview per step along the path. The slack of a hundredth of a step
                         // keeps the last step when float error lands just past dist. Example:
                         // stepSize 1, dist 3 gives steps 1, 2 and 3.
-                        for (float ccc = GameSettings.I.stepSize; ccc <= dist + GameSettings.I.stepSize * 0.01f; ccc += GameSettings.I.stepSize)
+                        for (float stepDistance = GameSettings.I.stepSize; stepDistance <= dist + GameSettings.I.stepSize * 0.01f; stepDistance += GameSettings.I.stepSize)
                         {
                             // With stepInterval 2, only even steps get a preview. Constant, or an
                             // interval of 0 or less, previews every step.
@@ -138,7 +138,7 @@ namespace BeastBreaker.Player
                             if (!(data.aoeData.behavior == AoeBehavior.Constant || (data.aoeData.stepInterval <= 0 || step % data.aoeData.stepInterval == 0)))
                                 continue;
 
-                            var pos = data.start + data.startDir * ccc;
+                            var pos = data.start + data.startDir * stepDistance;
                             CreateAoePreview(data.aoeData.prefab, pos, data.startDir);
                         }
                         break;
@@ -256,8 +256,8 @@ namespace BeastBreaker.Player
             // Null means nothing was created since the last clear, so repeated calls are harmless.
             if (aoePreviews == null)
                 return;
-            foreach (var preveiw in aoePreviews)
-                Destroy(preveiw.gameObject);
+            foreach (var preview in aoePreviews)
+                Destroy(preview.gameObject);
             aoePreviews = null;
         }
     }
