@@ -128,9 +128,9 @@ namespace BeastBreaker.Player.Ability
 			}
 		}
 
-		public void SetDark(bool flag)
+		public void SetDark(bool isDark)
 		{
-			darkOverlay.SetActive(flag);
+			darkOverlay.SetActive(isDark);
 		}
 
 		private void UpdateStepField(bool forceUpdate = false)
@@ -168,7 +168,7 @@ namespace BeastBreaker.Player.Ability
 
 		public void OnPointerExit(PointerEventData pointerData)
 		{
-			DestroyPopup();
+			DismissPopup();
 		}
 
 		private void SpawnPopup()
@@ -196,7 +196,7 @@ namespace BeastBreaker.Player.Ability
 		/// <summary>
 		/// Dismisses rather than destroys, keeping the instance for the next hover.
 		/// </summary>
-		private void DestroyPopup()
+		private void DismissPopup()
 		{
 			if (popup == null)
 				return;
