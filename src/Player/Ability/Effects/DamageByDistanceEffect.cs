@@ -32,7 +32,7 @@ namespace BeastBreaker.Player.Ability.Effects
             // This is integer division, so it truncates before FloorToInt runs. With
             // stepsPerDamage 3, 8 steps gives 2 and 2 steps gives 0. A stepsPerDamage of 0 would
             // throw.
-            return (int) UnityEngine.Mathf.FloorToInt(projectile.stepsMoved / stepsPerDamage);
+            return UnityEngine.Mathf.FloorToInt(projectile.stepsMoved / stepsPerDamage);
         }
 
         public override Variable GetVariable(string variableName)
