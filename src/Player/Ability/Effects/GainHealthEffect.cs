@@ -5,26 +5,25 @@ using BeastBreaker.Records;
 namespace BeastBreaker.Player.Ability.Effects
 {
     /// <summary>
-    /// Heals the casting avatar, not the entity that was hit; the method name Damage is used as it
-    /// stands.
+    /// Heals the casting avatar, not the entity that was hit.
     /// </summary>
     public class GainHealthEffect : PlayerAbilityEffect, IProjectileImpact, IAbilityStart
     {
         public int healthGain = 1;
 
-        private async Task Damage(Entity target)
+        private async Task Heal(Entity target)
         {
             target.health.Gain(healthGain);
         }
 
         public async Task OnProjectileImpact(Projectile projectile, ImpactRecord impact, MovePath path)
         {
-            await Damage(ability.targetAvatar.entity);
+            await Heal(ability.targetAvatar.entity);
         }
 
         public async Task OnAbilityStart()
         {
-            await Damage(ability.targetAvatar.entity);
+            await Heal(ability.targetAvatar.entity);
         }
     }
 }
