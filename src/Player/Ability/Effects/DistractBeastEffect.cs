@@ -20,9 +20,9 @@ namespace BeastBreaker.Player.Ability.Effects
             // Returns early because PickRandom needs at least one element to choose from.
             if (attacks.Length == 0) return;
 
-            var randomCommand = attacks.PickRandom();
+            var randomAttack = attacks.PickRandom();
 
-            randomCommand.Cancel();
+            randomAttack.Cancel();
         }
 
         public async Task OnProjectileImpact(Projectile projectile, ImpactRecord impact, MovePath path)
