@@ -13,7 +13,7 @@ namespace BeastBreaker.Player.Ability.Effects
     /// </summary>
     public class ShakeEffect : PlayerAbilityEffect, IProjectileEndMove, IDealtDamage, IProjectileImpact, IProjectileAoeSpawn, IProjectileAoeOverlap
     {
-        public global::ShakeDefinition shake;
+        public ShakeDefinition shake;
         /// <summary>
         /// Scales the shake definition; 1 keeps it as defined.
         /// </summary>
