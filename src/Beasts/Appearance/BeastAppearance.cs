@@ -32,15 +32,14 @@ public class BeastAppearance : MonoBehaviour
 	public void PropagateMaterials<T>(BeastTileMaterials materials) where T : Parts.BeastPart
 	{
 		// Inactive parts are skipped; a part with no BeastTileAppearance gets one added.
-		T[] componentsInChildren = GetComponentsInChildren<T>();
-		foreach (T val in componentsInChildren)
+		foreach (T part in GetComponentsInChildren<T>())
 		{
-			if (val.TryGetComponent<BeastTileAppearance>(out var component))
+			if (part.TryGetComponent<BeastTileAppearance>(out var appearance))
 			{
-				component.OnPropagateMaterials(materials);
+				appearance.OnPropagateMaterials(materials);
 				continue;
 			}
-			BeastTileAppearance beastTileAppearance = val.gameObject.AddComponent<BeastTileAppearance>();
+			BeastTileAppearance beastTileAppearance = part.gameObject.AddComponent<BeastTileAppearance>();
 			beastTileAppearance.OnPropagateMaterials(materials);
 		}
 	}

@@ -14,19 +14,19 @@ public class BeastTileAppearance : MonoBehaviour
 	/// </summary>
 	public void OnPropagateMaterials(BeastTileMaterials newMaterials)
 	{
-		Tile component = GetComponent<Tile>();
+		Tile tile = GetComponent<Tile>();
 		if (materials == null)
 		{
 			materials = new BeastTileMaterials();
 		}
 		if (materials.innerMaterial == null && newMaterials.innerMaterial != null)
 		{
-			ApplyMaterial(component.innerTile, newMaterials.innerMaterial);
+			ApplyMaterial(tile.innerTile, newMaterials.innerMaterial);
 		}
 		// The outer layer is skipped on tiles that have no outer tile.
-		if (materials.outerMaterial == null && newMaterials.outerMaterial != null && component.hasOuterTile)
+		if (materials.outerMaterial == null && newMaterials.outerMaterial != null && tile.hasOuterTile)
 		{
-			ApplyMaterial(component.outerTile, newMaterials.outerMaterial);
+			ApplyMaterial(tile.outerTile, newMaterials.outerMaterial);
 		}
 	}
 
@@ -35,11 +35,11 @@ public class BeastTileAppearance : MonoBehaviour
 	/// </summary>
 	public void ApplyMaterials()
 	{
-		Tile component = GetComponent<Tile>();
-		ApplyMaterial(component.innerTile, materials.innerMaterial);
-		if (component.hasOuterTile)
+		Tile tile = GetComponent<Tile>();
+		ApplyMaterial(tile.innerTile, materials.innerMaterial);
+		if (tile.hasOuterTile)
 		{
-			ApplyMaterial(component.outerTile, materials.outerMaterial);
+			ApplyMaterial(tile.outerTile, materials.outerMaterial);
 		}
 	}
 
