@@ -18,9 +18,9 @@ public class StunCondition : BeastCondition
 	public override async Task ApplyInstantEffect()
 	{
 		// Telegraphed attacks are hidden first so they do not linger while the beast is stunned.
-		foreach (BeastAttack allAttack in base.beast.GetAllAttacks())
+		foreach (BeastAttack attack in base.beast.GetAllAttacks())
 		{
-			allAttack.Hide();
+			attack.Hide();
 		}
 		await base.beast.OnStunned();
 		// Transforms are synced so the avatar's overlap check sees the positions just after the

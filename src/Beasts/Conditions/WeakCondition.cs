@@ -11,8 +11,8 @@ public class WeakCondition : BeastCondition
 	/// </summary>
 	protected override void StartEvents()
 	{
-		BeastAttack[] componentsInChildren = base.beast.transform.GetComponentsInChildren<BeastAttack>(includeInactive: true);
-		foreach (BeastAttack beastAttack in componentsInChildren)
+		BeastAttack[] attacks = base.beast.transform.GetComponentsInChildren<BeastAttack>(includeInactive: true);
+		foreach (BeastAttack beastAttack in attacks)
 		{
 			beastAttack.damageModifier = 0.5f;
 		}
@@ -23,8 +23,8 @@ public class WeakCondition : BeastCondition
 	/// </summary>
 	protected override void StopEvents()
 	{
-		BeastAttack[] componentsInChildren = base.beast.transform.GetComponentsInChildren<BeastAttack>(includeInactive: true);
-		foreach (BeastAttack beastAttack in componentsInChildren)
+		BeastAttack[] attacks = base.beast.transform.GetComponentsInChildren<BeastAttack>(includeInactive: true);
+		foreach (BeastAttack beastAttack in attacks)
 		{
 			beastAttack.damageModifier = 1f;
 		}
