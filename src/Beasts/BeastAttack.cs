@@ -88,7 +88,7 @@ namespace BeastBreaker.Beasts
 		/// </summary>
 		private void Reset()
 		{
-			gameObject.layer = 9;
+			gameObject.layer = (int)GameLayer.DamageZone;
 			GetComponent<TileShape>().mortarSize = 0f;
 		}
 
