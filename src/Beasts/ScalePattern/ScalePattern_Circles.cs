@@ -19,7 +19,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 
         public List<Vector2> GenerateCircle(Vector2 origin, float radius, float resolution)
         {
-            var p0 = new List<Vector2>();
+            var points = new List<Vector2>();
 
             float ang = 0;
             // E.g. resolution 30 gives 12 degrees between vertices. A fractional resolution still
@@ -27,11 +27,11 @@ namespace BeastBreaker.Beasts.ScalePattern
             float delta = 360 / resolution;
             for (int i = 0; i < resolution; i++) 
             {
-                p0.Add(origin + VoHelp2D.GetVector(ang, radius));
+                points.Add(origin + VoHelp2D.GetVector(ang, radius));
                 ang += delta;
             }
 
-            return p0;
+            return points;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace BeastBreaker.Beasts.ScalePattern
                 it++;
             }
 
-            if (it >= 500)
+            if (it >= maxIter)
                 Debug.LogError("Infinite loop!");
 
             return circles;

@@ -47,7 +47,7 @@ namespace BeastBreaker.Beasts.ScalePattern
                 start -= vectorInc * gridWidth * 0.5f + vectorSide * gridHeight * 0.5f;
             HashSet<HashVector> checkedPoints = new HashSet<HashVector>();
             HashSet<HashVector> toCheckPoints = new HashSet<HashVector>();
-            toCheckPoints.Add(new HashVector(start, 1f));
+            toCheckPoints.Add(new HashVector(start, kHashScale));
 
             // Caps at 500 visited cells, counting rejected ones, so large areas may fill only
             // partly.
@@ -92,7 +92,7 @@ namespace BeastBreaker.Beasts.ScalePattern
                         };
                     foreach (var newVert in potential)
                     {
-                        HashVector newHashVector = new HashVector(newVert, 1f);
+                        HashVector newHashVector = new HashVector(newVert, kHashScale);
                         if (!checkedPoints.Contains(newHashVector)
                             && !toCheckPoints.Contains(newHashVector))
                         {
@@ -108,7 +108,7 @@ namespace BeastBreaker.Beasts.ScalePattern
             }
 
 
-            if (it >= 500)
+            if (it >= maxIter)
                 Debug.LogError("Infinite loop!");
 
             return tileOutlines;

@@ -23,15 +23,15 @@ namespace BeastBreaker.Beasts.ScalePattern
         /// </summary>
         public List<Vector2> GenerateHexagon(Vector2 origin, float angle, float radius)
         {
-            var p0 = new List<Vector2>();
+            var points = new List<Vector2>();
 
             for (int i = 0; i < 6; i++)
             {
-                p0.Add(origin + VoHelp2D.GetVector(angle, radius));
+                points.Add(origin + VoHelp2D.GetVector(angle, radius));
                 angle += 60;
             }
 
-            return p0;
+            return points;
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace BeastBreaker.Beasts.ScalePattern
                 it++;
             }
 
-            if (it >= 500)
+            if (it >= maxIter)
                 Debug.LogError("Infinite loop!");
 
             return hexagons;
