@@ -95,20 +95,20 @@ namespace BeastBreaker.Beasts.ScalePattern
 
         ScalePattern GetScalePattern()
         {
-            List<ScalePattern> vo = new List<ScalePattern>();
+            List<ScalePattern> patterns = new List<ScalePattern>();
             if (enableSingle)
-                vo.Add(new ScalePattern_Single());
+                patterns.Add(new ScalePattern_Single());
             if (enablePenroseP3)
-                vo.Add(new ScalePattern_PenroseP3());
+                patterns.Add(new ScalePattern_PenroseP3());
             if (enableGrid)
-                vo.Add(new ScalePattern_Grid());
+                patterns.Add(new ScalePattern_Grid());
             if (enableHex)
-                vo.Add(new ScalePattern_Hex());
+                patterns.Add(new ScalePattern_Hex());
             if (enableCircles)
-                vo.Add(new ScalePattern_Circles());
+                patterns.Add(new ScalePattern_Circles());
 
             // With several patterns enabled, each run may use a different one.
-            return vo.Count > 0 ? vo.PickRandom() : null;
+            return patterns.Count > 0 ? patterns.PickRandom() : null;
         }
 
         void GenerateShapes()
@@ -177,10 +177,10 @@ namespace BeastBreaker.Beasts.ScalePattern
 
             generatedPreview = new GameObject("Mesh Preview");
             generatedPreview.transform.SetParent(transform, false);
-            int q = 0;
+            int scaleIndex = 0;
             foreach (var shape in shapes)
             {
-                GameObject mainObject = new GameObject(string.Format("Scale [{0}]", q));
+                GameObject mainObject = new GameObject(string.Format("Scale [{0}]", scaleIndex));
                 mainObject.transform.SetParent(generatedPreview.transform, false);
                 // Each scale object sits at its inner outline's centre; outlines and collider
                 // points are then shifted into that local space.
@@ -195,7 +195,7 @@ namespace BeastBreaker.Beasts.ScalePattern
                     realigned.Add(vert - (Vector2)mainObject.transform.localPosition);
                 var shapePoly =  mainObject.AddComponent<PolygonCollider2D>();
                 shapePoly.SetPath(0, realigned.ToArray());
-                q++;
+                scaleIndex++;
             }
         }
         
