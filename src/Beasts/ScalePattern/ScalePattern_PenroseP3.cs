@@ -93,12 +93,12 @@ namespace BeastBreaker.Beasts.ScalePattern
 				int index = (i + startIndex).Wrap(0, 4);
 				// Corners are shared through a hash of their rounded position, so two shapes
 				// meeting at one point reuse a single Corner.
-				int corderHash = Corner.GetHashCode(pos);
+				int cornerHash = Corner.GetHashCode(pos);
 				Corner corner;
-				if (!cornerDict.ContainsKey(corderHash))
+				if (!cornerDict.ContainsKey(cornerHash))
 				{
 					corner = new Corner(pos);
-					cornerDict[corderHash] = corner;
+					cornerDict[cornerHash] = corner;
 					// Only corners inside the outline are queued, so growth stops at the outline
 					// edge.
 					if (IsContained(pos))
@@ -106,7 +106,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 				}
 				else
 				{
-					corner = cornerDict[corderHash];
+					corner = cornerDict[cornerHash];
 				}
 
 				newCorners[index] = corner;
@@ -345,8 +345,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 				float b = pendingLine2.GetRelativeAngle(this);
 				if (b < a) b += 360.0f;
 
-				var isAcute = (b - a) < 90.0f;
-				return isAcute;
+				return (b - a) < 90.0f;
 			}
 
 			public void DrawGizmos(Transform transform)
@@ -375,8 +374,7 @@ namespace BeastBreaker.Beasts.ScalePattern
 			{
 				// Positions are rounded to a thousandth before hashing, so float error from
 				// walking the sides still maps the same vertex to the same key.
-				var del = Tuple.Create(Mathf.RoundToInt((position.x) * 1000.0f) + 1073741824.0f, Mathf.RoundToInt((position.y) * 1000.0f) + 1073741824.0f);
-				return del.GetHashCode();
+				return Tuple.Create(Mathf.RoundToInt((position.x) * 1000.0f) + 1073741824.0f, Mathf.RoundToInt((position.y) * 1000.0f) + 1073741824.0f).GetHashCode();
 			}
 		}
 
