@@ -289,11 +289,11 @@ namespace BeastBreaker.Beasts.Tiles
             filter.SetLayerMask(layerMask);
             filter.useLayerMask = true;
 
-            var arr = new Collider2D[32];
-            var num = Physics2D.OverlapCollider(collider, filter, arr);
-            for (var i = 0; i < num; ++i)
+            var overlaps = new Collider2D[32];
+            var overlapCount = Physics2D.OverlapCollider(collider, filter, overlaps);
+            for (var i = 0; i < overlapCount; ++i)
             {
-                var entity = arr[i].gameObject.GetComponent<Entity>();
+                var entity = overlaps[i].gameObject.GetComponent<Entity>();
                 if (entity == null)
                     continue;
                 

@@ -51,10 +51,10 @@ namespace BeastBreaker.Beasts.Tiles
             var localPath = GetLocalPath();
             // The collider is grown by the full mortarSize and uses a coarser arc tolerance than
             // the visuals.
-            var localInner = VoHelp2D.ExpandShape(localPath, mortarSize, kArcToleranceCollider, cornerType);
+            var localOuter = VoHelp2D.ExpandShape(localPath, mortarSize, kArcToleranceCollider, cornerType);
 
             var collider = gameObject.AddComponent<PolygonCollider2D>();
-            collider.SetPath(0, localInner.ToArray());
+            collider.SetPath(0, localOuter.ToArray());
 
             return collider;
         }
