@@ -75,8 +75,8 @@ namespace BeastBreaker.Beasts.Brains
             var prioritizedTiles = tiles.ShuffleList();
             foreach (var prioritizedTile in prioritizedTiles)
             {
-                var alive = prioritizedTile.GetComponent<Entity>();
-                if (alive != null && alive.isAlive)
+                var entity = prioritizedTile.GetComponent<Entity>();
+                if (entity != null && entity.isAlive)
                     return prioritizedTile;
             }
             

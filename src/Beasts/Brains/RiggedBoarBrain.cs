@@ -36,8 +36,7 @@ namespace BeastBreaker.Beasts.Brains
 		{
 			// The plan text is used directly as the animator trigger name, so it must match a
 			// trigger that exists in the controller.
-			string triggerName = plan;
-			beast.animator.SetTrigger(triggerName);
+			beast.animator.SetTrigger(plan);
 			beast.animator.SetBool("Turned Around", turnedAround);
 		}
 
