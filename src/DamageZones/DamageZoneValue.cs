@@ -19,8 +19,7 @@ namespace BeastBreaker.DamageZones
       var colorStr = VoHelp.ColorToHex(VisualSettings.I.varNegativeColor);
       // Every "[magnitude]" marker is replaced, e.g. "Deals [magnitude] damage" with magnitude 3
       // shows a colored 3.
-      var text = def.description.Replace("[magnitude]", $"<color=#{colorStr}>{magnitude.amount}</color>");
-      return text;
+      return def.description.Replace("[magnitude]", $"<color=#{colorStr}>{magnitude.amount}</color>");
     }
   }
 }
