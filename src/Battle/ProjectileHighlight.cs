@@ -27,7 +27,7 @@ namespace BeastBreaker.Battle
 			gameObject.SetActive(false);
 		}
 
-		private void OnProjectileEndMove(Projectile projectile, MovePath arg)
+		private void OnProjectileEndMove(Projectile projectile, MovePath path)
 		{
 			gameObject.SetActive(true);
 		}

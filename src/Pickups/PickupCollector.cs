@@ -49,7 +49,7 @@ namespace BeastBreaker.Pickups
       enabled = true;
     }
 
-    void OnProjectileEndMove(Projectile projectile, MovePath arg)
+    void OnProjectileEndMove(Projectile projectile, MovePath path)
     {
       enabled = false;
     }
@@ -58,10 +58,10 @@ namespace BeastBreaker.Pickups
     {
       // Pickups disable their own collider when collected, which keeps them from being counted
       // again on later steps.
-      var num = Physics2D.OverlapCircleNonAlloc(transform.position, worldRadius, overlap, pickupMask.value);
-      if (num > 0)
+      var hitCount = Physics2D.OverlapCircleNonAlloc(transform.position, worldRadius, overlap, pickupMask.value);
+      if (hitCount > 0)
       {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < hitCount; i++)
         {
           var pickup = overlap[i].gameObject.GetComponent<Pickup>();
           if (pickup != null)
