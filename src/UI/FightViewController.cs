@@ -98,13 +98,12 @@ namespace BeastBreaker.UI {
             // this is 9 units.
             float worldHeight = arenaScale / worldCamera.camera.aspect;
 
-            // Despite the name, this is world units per canvas unit. In the example above it is 16
-            // / 1920.
-            float pixelsPerWorldUnit = arenaScale / canvasTransform.rect.width;
+            // In the example above it is 16 / 1920.
+            float worldUnitsPerCanvasUnit = arenaScale / canvasTransform.rect.width;
 
             // The camera moves opposite to the playfield's offset from the canvas centre, so the
             // arena lands on the playfield.
-            Vector2 finalPosition = new Vector2(-canvasSpacePos.x, -canvasSpacePos.y) * pixelsPerWorldUnit;
+            Vector2 finalPosition = new Vector2(-canvasSpacePos.x, -canvasSpacePos.y) * worldUnitsPerCanvasUnit;
 
             // Vertical FOV that shows worldHeight at cameraDist: 2·atan(h/2 / d). This needs
             // cameraDist > 0.
