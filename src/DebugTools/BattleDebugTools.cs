@@ -23,7 +23,7 @@ namespace BeastBreaker.DebugTools
           viewController = Instantiate(viewControllerPrefab, transform, false);
 
           // Initialize tools
-          var param = new DebugTool[]{
+          var tools = new DebugTool[]{
             new MoveAvatar(viewController),
             new SetAvatarHealth(viewController),
             new SetAvatarCharge(viewController),
@@ -36,7 +36,7 @@ namespace BeastBreaker.DebugTools
             new SetBeastCondition(viewController),
             new SetBeastTileHealth(viewController),
             };
-          viewController.Initialize(param);
+          viewController.Initialize(tools);
         }
         else
         {

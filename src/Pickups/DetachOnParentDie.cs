@@ -6,10 +6,10 @@ namespace BeastBreaker.Pickups
   {
     Entity parent;
 
-    public void OnAttachToObject(Entity obj)
+    public void OnAttachToObject(Entity entity)
     {
       if (parent != null) parent.onDie -= OnParentDied;
-      parent = obj;
+      parent = entity;
       parent.onDie += OnParentDied;
     }
 
