@@ -51,8 +51,7 @@ namespace BeastBreaker.Battle
 			// The assert only logs, so a missing TrackingData still fails on the next use.
 			Debug.Assert(trackingData != null, "BattleSetup requires TrackingData!");
 
-			var avatarPrefabTask = avatarPrefab.LoadAssetAsync().Task;
-			var loadedAvatarPrefab = await avatarPrefabTask;
+			var loadedAvatarPrefab = await avatarPrefab.LoadAssetAsync().Task;
 			var beast = (await trackingData.beastIdentity.battlePrefab.InstantiateAsync().Task).GetComponent<Beast>();
 
 			WeaponViewController weapon = null;

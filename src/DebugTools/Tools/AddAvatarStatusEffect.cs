@@ -42,8 +42,7 @@ namespace BeastBreaker.DebugTools.Tools
             .Then(async value =>
           {
             var path = "Assets/Battle/PlayerStatusEffects/" + choices[choice] + ".prefab";
-            var statusEffectObj = Addressables.LoadAssetAsync<GameObject>(path).Task;
-            var statusEffect = (await statusEffectObj).GetComponent<StatusEffect>();
+            var statusEffect = (await Addressables.LoadAssetAsync<GameObject>(path).Task).GetComponent<StatusEffect>();
             FightManager.I.avatar.AddStatusEffect(statusEffect, value);
           });
         });

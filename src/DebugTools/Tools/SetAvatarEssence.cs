@@ -37,8 +37,7 @@ namespace BeastBreaker.DebugTools.Tools
           {
             // The choice names double as prefab file names in the essences folder.
             var path = "Assets/Battle/Essences/" + choices[choice] + ".prefab";
-            var essenceObj = Addressables.InstantiateAsync(path).Task;
-            var essence = (await essenceObj).GetComponent<Battle.Essences.Essence>();
+            var essence = (await Addressables.InstantiateAsync(path).Task).GetComponent<Battle.Essences.Essence>();
             FightManager.I.avatar.SetEssence(essence);
           }
         });
